@@ -1,0 +1,131 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace FenvaNix {
+    /// <summary>
+    /// color fill按钮面板
+    /// </summary>
+    public class ColorFillMainPanel : WPanel {
+        private RectTransform canvas_tf;
+
+        private RectTransform GameObject_UI_RT;
+
+        private Transform Panel_Items;
+
+        private List<ColorFillComponent> list_component = new List<ColorFillComponent>();
+        /// <summary>
+        /// int.MinValue is passed as the second base argument.
+        /// </summary>
+        public ColorFillMainPanel() : base("cfpanel_main", -2147483648) { }
+        public override void DoStart() {
+            base.DoStart();
+
+            // Assumes an object named "Canvas" exists in the scene; Find returns null otherwise
+            // and GetComponent then throws.
+            canvas_tf = GameObject.Find("Canvas").GetComponent<RectTransform>();
+
+            GameObject_UI_RT = GetComponentInNode<RectTransform>("GameObject_UI");
+            Panel_Items = GameObject_UI_RT.transform.Find("Panel_Items");
+        }
+        /// <summary>
+        /// 打开
+        ///</summary>
+        public override void Open(bool direct = false, params object[] args) {
+            base.Open(direct, args);
+
+            #region 随手画形状
+            {
+                // x, y, cell_width and cell_height are declared but not read in this block.
+                float x = 700;
+                float y = 700;
+                int cell_width = 10;
+                int cell_height = 10;
+
+
+                var go = new GameObject();
+                go.transform.SetParent(Panel_Items);
+                go.AddComponent<MeshFilter>();
+                go.AddComponent<MeshRenderer>();
+
+                var mesh = go.GetComponent<MeshFilter>().mesh;
+                mesh.Clear();
+
+                mesh.vertices = new[] {
+                        new Vector3(0, 0, 0),
+                        new Vector3(0, 3, 0),
+                        new Vector3(3, 3, 0)
+                    };
+                mesh.uv = new Vector2[] {
+                        new Vector2(0, 0),
+                        new Vector2 (0, 1),
+                        new Vector2(1, 1)
+                    };
+                // Indices 2,1,0 set the triangle's winding order, which decides which side faces
+                // the camera.
+                mesh.triangles = new int[] {
+                        2,1,0
+                    };
+            }
+            #endregion
+
+            int count = 0;
+            int config_id = 0;
+            // The first pass counts the rows present among ids 1000101 to 1000110 so the second
+            // pass can centre the pieces.
+            for (int i = 0; i < 10; i++) {
+                config_id = 1000101 + i;
+                var rowData = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<ColorfillSheetData>().GetRowData(config_id);
+                if (rowData != null) {
+                    count++;
+                }
+            }
+
+            config_id = 0;
+            for (int i = 0; i < 10; i++) {
+                config_id = 1000101 + i;
+                var rowData = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<ColorfillSheetData>().GetRowData(config_id);
+                if (rowData != null) {
+                    ColorFillComponent components = new ColorFillComponent(Panel_Items, config_id);
+                    // Pieces are spaced 100 apart and centred on count/2 using integer division.
+                    // For example, count 5 puts them at -200 through 200.
+                    components.rectTf.localPosition = new Vector3((i - (count / 2)) * 100, 0, 0);
+                    list_component.Add(components);
+                }
+                else {
+                    // Stops at the first missing id, so pieces after a gap are not created even
+                    // though the count above included them.
+                    break;
+                }
+            }
+        }
+
+        /// <summary>
+        /// 关闭
+        ///</summary>
+        public override void Close(bool direct = false) {
+            base.Close(direct);
+        }
+
+        public override void DoUpdate() {
+            base.DoUpdate();
+            foreach (var item in list_component) {
+                item.DoUpdate();
+            }
+        }
+
+        public override void DoClean() {
+            base.DoClean();
+        }
+
+        public override void DoDestroy() {
+            base.DoDestroy();
+            // Components are destroyed only here; DoClean leaves list_component untouched, and
+            // nothing shown removes entries from it.
+            foreach (var item in list_component) {
+                if (!item.isDestroyed) {
+                    item.DoDestroy();
+                }
+            }
+        }
+    }
+}
