@@ -275,11 +275,11 @@ namespace FenvaNix
         {
             if (loadGameobject != null)
             {
-                _bigRender.enabled = cellType != CellType.undetermined;
+                _bigRender.enabled = this.cellType != CellType.undetermined;
                 _lightRender.enabled = false;
                 // The small arrow marks the current drag head: an undetermined cell that has a
                 // predecessor and no successor.
-                _smallRender.enabled = _preCell != null && _nextCell == null && cellType == CellType.undetermined;
+                _smallRender.enabled = _preCell != null && _nextCell == null && this.cellType == CellType.undetermined;
                 _cornerTLRender.enabled = false;
                 _cornerTRRender.enabled = false;
                 _cornerBLRender.enabled = false;

@@ -122,7 +122,7 @@ namespace FenvaNix
             {
                 // One finger only, because the drag logic tracks a single current cell.
                 Input.multiTouchEnabled = false;
-                foreach (var item in SceneManager.GetActiveScene().GetRootGameObjects())
+                foreach (var item in WSceneManager.GetActiveScene().GetRootGameObjects())
                 {
                     var cameraCom = item.GetComponent<Camera>();
                     if (cameraCom != null)

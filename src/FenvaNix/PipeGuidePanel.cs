@@ -1,4 +1,3 @@
-using GuideSystem;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,0 +1,16 @@
+// Stand-in for Unity's UnityEngine.Screen (engine not available here); 720 x 1280 unless the player sets another size.
+namespace UnityEngine
+{
+    public static class Screen
+    {
+        public static int width { get; private set; } = 720;
+        public static int height { get; private set; } = 1280;
+
+        /// Engine-internal: sets the screen size in pixels.
+        public static void SetSize(int width, int height)
+        {
+            Screen.width = width;
+            Screen.height = height;
+        }
+    }
+}
