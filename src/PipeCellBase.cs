@@ -226,62 +226,63 @@ public class PipeCellBase
     }
 
     /// <summary>
-    /// Runs the flow of begin on from this pipe (reached from from) through the linked pipes.
+    /// Runs the flow of begin from this pipe (reached from from) through the linked pipes. When the
+    /// linked pipes hold another begin pipe whose flow has another colour, the two flows meet and
+    /// PipeCellMgr mixes them (and runs both again); otherwise the normal pipes take the flow's
+    /// colour and the end pipes of that colour are reported.
     /// </summary>
     public void RefreshPipeChain(PipeCellBase from, PipeCellBase begin)
     {
-        RunFlow(from, begin, begin.FlowConfigColor, new HashSet<PipeCellBase>());
+        List<PipeCellBase> chain = new List<PipeCellBase>();
+        CollectChain(from, chain);
+        foreach (PipeCellBase pipe in chain)
+        {
+            if (pipe.CurPipeType == PipeType.BeginPipe && pipe != begin && pipe.FlowConfigColor != begin.FlowConfigColor)
+            {
+                _pipeCellMgr.OnBeginPipeColorConflict(begin, pipe);
+                return;
+            }
+        }
+        Color flow = begin.FlowConfigColor;
+        foreach (PipeCellBase pipe in chain)
+        {
+            switch (pipe.CurPipeType)
+            {
+                case PipeType.NormalPipe:
+                    pipe.ParentInitPipe = begin;
+                    pipe.ChangePipeColor(TrueColor(flow));
+                    break;
+                case PipeType.EndPipe:
+                    if (MyTools.GetPipeTypeByConfigColor(flow) == MyTools.GetPipeTypeByConfigColor(pipe.ConfigColor))
+                    {
+                        _pipeCellMgr.OnConnectToEndPipeSuccess(pipe);
+                    }
+                    break;
+            }
+        }
     }
 
-    void RunFlow(PipeCellBase from, PipeCellBase begin, Color flow, HashSet<PipeCellBase> visited)
+    /// <summary>
+    /// Adds this pipe and, through its openings, every pipe linked to it (each once, so a loop of
+    /// pipes ends). Begin and end pipes other than the first take the flow but pass it on to no one.
+    /// </summary>
+    void CollectChain(PipeCellBase from, List<PipeCellBase> chain)
     {
-        if (!visited.Add(this))
+        if (_isDestroyed || chain.Contains(this))
+        {
+            return;
+        }
+        chain.Add(this);
+        if (chain.Count > 1 && _curPipeType != PipeType.NormalPipe)
         {
             return;
         }
         foreach (Vector2 dir in CurOpenings())
         {
-            // A mix repaints the chain from the start with the new colour; this older run stops.
-            if (begin.FlowConfigColor != flow || _isDestroyed)
-            {
-                return;
-            }
             PipeCellBase next = GetNeighbour(dir);
-            if (next == null || next == from || next.isDestroyed || !next.HasOpening(-dir))
+            if (next != null && next != from && !next.isDestroyed && next.HasOpening(-dir))
             {
-                continue;
-            }
-            switch (next.CurPipeType)
-            {
-                case PipeType.BeginPipe:
-                    if (next != begin && next.FlowConfigColor != begin.FlowConfigColor)
-                    {
-                        _pipeCellMgr.OnBeginPipeColorConflict(begin, next);
-                        return;
-                    }
-                    break;
-                case PipeType.EndPipe:
-                    if (MyTools.GetPipeTypeByConfigColor(flow) == MyTools.GetPipeTypeByConfigColor(next.ConfigColor))
-                    {
-                        _pipeCellMgr.OnConnectToEndPipeSuccess(next);
-                    }
-                    break;
-                case PipeType.NormalPipe:
-                    PipeCellBase other = next.ParentInitPipe;
-                    if (other != null && other != begin && other.FlowConfigColor != begin.FlowConfigColor)
-                    {
-                        // Two begin pipes' flows meet here.
-                        _pipeCellMgr.OnBeginPipeColorConflict(other, begin);
-                        return;
-                    }
-                    if (visited.Contains(next))
-                    {
-                        break;
-                    }
-                    next.ParentInitPipe = begin;
-                    next.ChangePipeColor(TrueColor(flow));
-                    next.RunFlow(this, begin, flow, visited);
-                    break;
+                next.CollectChain(this, chain);
             }
         }
     }

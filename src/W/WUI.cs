@@ -57,6 +57,9 @@ public class WUIManager : WManager
                     go.AddComponent<RectTransform>().sizeDelta = new Vector2(Screen.width, Screen.height);
                 }
                 _canvas = go.transform;
+                // The canvas is seen by its UI camera from the start, as a camera-space canvas
+                // is: the event system passes it to the raycast tests of the canvas's images.
+                Camera uiCamera = camera;
             }
             return _canvas;
         }

@@ -42,7 +42,7 @@ public class ExtrasTests
         Assert.Equal(5, pentagon.GetComponent<MeshFilter>().mesh.vertices.Length);
 
         game.NewLog();
-        game.Do("drag cfpanel_item#2 30 -20", "wait 0.1");
+        game.Do("drag colorfill/cfpanel_item#2 30 -20", "wait 0.1");
         Assert.Contains("ImagePlus:IsRaycastLocationValid() ---true", game.NewLog());
         Assert.Equal(new Vector3(30, -20, 0), pentagon.localPosition);
         Assert.Equal(-100, pieces[0].localPosition.x);
@@ -116,7 +116,6 @@ public class ExtrasTests
     [Fact]
     public void GetTransfromBounds_EnclosesTheRenderers_InactiveOnesUnlessAsked()
     {
-        using var game = new GameSession();
         Transform root = new GameObject("root").transform;
         GameObject small = new GameObject("small");
         small.transform.SetParent(root);
@@ -138,7 +137,6 @@ public class ExtrasTests
     [Fact]
     public void IsSameOrSubclassOf_TrueForTheTypeAndItsBases()
     {
-        using var game = new GameSession();
         Component renderer = new GameObject("r").AddComponent<MeshRenderer>();
         Assert.True(renderer.IsSameOrSubclassOf<MeshRenderer>());
         Assert.True(renderer.IsSameOrSubclassOf<Renderer>());
