@@ -69,7 +69,7 @@ public abstract class WManager
 {
     private List<object> _logics = new List<object>();
 
-    protected IEnumerable<object> logics { get { return _logics; } }
+    protected List<object> logics { get { return _logics; } }
 
     public virtual void Initialize()
     {

@@ -171,18 +171,19 @@ public class WUIManager : WManager
     }
 
     /// <summary>
-    /// Run when the scene changes: every panel with an instance is cleaned and its instance
-    /// destroyed.
+    /// Run when the scene changes: every panel with an instance is cleaned, its instance destroyed,
+    /// and the panel made anew, so its next use starts afresh.
     /// </summary>
     public void CleanAllPanels()
     {
-        foreach (object logic in logics)
+        for (int i = 0; i < logics.Count; i++)
         {
-            WPanel panel = (WPanel)logic;
+            WPanel panel = (WPanel)logics[i];
             if (panel.gameobject != null)
             {
                 panel.DoClean();
                 panel.DoDestroy();
+                logics[i] = Activator.CreateInstance(panel.GetType());
             }
         }
     }

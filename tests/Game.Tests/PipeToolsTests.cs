@@ -110,8 +110,9 @@ public class PipeToolsTests
         game.Do("click Button_ad", "wait 1.1");
         screen = game.Show();
         Assert.Contains("Text_coin \"100\"", screen);
-        Assert.Contains("Image_video_text \"0\"", screen);
+        // At 0 the button cannot be pressed and its count badge is hidden.
         Assert.Contains("Button_ad (button, disabled)", screen);
+        Assert.DoesNotContain("Image_video_text", screen);
     }
 
     [Fact]
@@ -264,10 +265,10 @@ public class PipeToolsTests
     /// The day's video count is refilled at the start once the stored next day is reached or the
     /// stored year is past; otherwise a spent count stays spent.
     [Theory]
-    [InlineData(0, 0, "4")]
-    [InlineData(1, 0, "0")]
-    [InlineData(1, -1, "4")]
-    public void DailyVideoCountRefillsOnALaterDay(int dayOffset, int yearOffset, string shown)
+    [InlineData(0, 0, true)]
+    [InlineData(1, 0, false)]
+    [InlineData(1, -1, true)]
+    public void DailyVideoCountRefillsOnALaterDay(int dayOffset, int yearOffset, bool refilled)
     {
         string dataPath;
         using (var first = new GameSession())
@@ -281,7 +282,15 @@ public class PipeToolsTests
 
         using var game = OpenLevel2(dataPath);
         string screen = game.Show();
-        Assert.Contains("Image_video_text \"" + shown + "\"", screen);
-        Assert.Contains(shown == "0" ? "Button_ad (button, disabled)" : "Button_ad (button)", screen);
+        if (refilled)
+        {
+            Assert.Contains("Button_ad (button)", screen);
+            Assert.Contains("Image_video_text \"4\"", screen);
+        }
+        else
+        {
+            Assert.Contains("Button_ad (button, disabled)", screen);
+            Assert.DoesNotContain("Image_video_text", screen);
+        }
     }
 }
