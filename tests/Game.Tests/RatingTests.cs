@@ -239,4 +239,52 @@ public class RatingTests
         Assert.DoesNotContain("rate_panel", game.Show());
         Assert.Equal(2, Singleton<PlayerInfoData>.Instance.PlayTimeTrack);
     }
+
+    /// <summary>
+    /// Draws each line of a 4x4 line level from end to end (cells found as the n-th "block", last cell first).
+    /// </summary>
+    static void DrawLines(GameSession game, params int[][] lines)
+    {
+        foreach (int[] line in lines)
+        {
+            game.Do("over block#" + (16 - line[0]), "down");
+            for (int i = 1; i < line.Length; i++)
+            {
+                game.Do("over block#" + (16 - line[i]));
+            }
+            game.Do("up", "wait 0.3");
+        }
+        game.Do("wait 1");
+    }
+
+    [Fact]
+    public void LinePass_OpensTheRateBoardWhenDue_ElseShowsTheInterstitial()
+    {
+        string file = ParamsFile("in_app_opts\t{rate_pop=1}\nin_app_ad_opts\t{interstitial_start=1}{ad_interstitial=1}\n");
+        using var game = new GameSession(null, file);
+        game.Do("wait 1");
+        Singleton<PlayerInfoData>.Instance.PlayTimeTrack = 1;
+        WEntry.instance.gameMachine.Enter<WLoadingState>(new LoadingStateArgs(
+            WEntry.instance.GetLogic<LineGamingSceneLoader>(), new object[] { WEntry.instance.GetLogic<LineGamingScene>(), 10001, 10002 },
+            typeof(GamingState), null, ok => { if (ok) WEntry.instance.GetLogic<LineGamingScene>().CreatePass(10002); }));
+        game.Do("wait 2");
+        game.NewLog();
+
+        DrawLines(game, new[] { 0, 1, 2, 3 }, new[] { 4, 8, 12, 13 }, new[] { 5, 6, 7, 11 }, new[] { 9, 10, 14, 15 });
+        string log = game.NewLog();
+        string screen = game.Show();
+        Assert.Contains("MagicSdk.finishLevel(level_2)", log);
+        Assert.DoesNotContain("MagicSdk.ShowInterstitial()", log);
+        Assert.Contains("rate_panel", screen);
+        Assert.Contains("Img_title sprite=lines_logo", screen.Substring(screen.IndexOf("  rate_panel")));
+
+        // Next level: the restart counts a play (2), so the board is not due at its pass.
+        game.Do("click Button_thanks", "click Button_next", "wait 1");
+        game.NewLog();
+        DrawLines(game, new[] { 0, 4, 8, 12 }, new[] { 1, 2, 3, 7 }, new[] { 5, 6, 10, 9 }, new[] { 13, 14, 15, 11 });
+        log = game.NewLog();
+        Assert.Contains("MagicSdk.finishLevel(level_3)", log);
+        Assert.Contains("MagicSdk.ShowInterstitial()", log);
+        Assert.DoesNotContain("rate_panel", game.Show());
+    }
 }

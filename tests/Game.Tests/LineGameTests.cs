@@ -1,0 +1,250 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using FenvaNix;
+using Xunit;
+
+/// <summary>
+/// Issue 7: the line game through the player, from the difficulty list for Line: the guide level,
+/// drawing, cutting and restoring, the pass and Next, undo, hint, restart and the ways back.
+/// Easy 1 (10001) is 3x3 with the rows as lines; Medium 1 (20001) is 5x5 with lines
+/// A 0-0..0-4,1-4  B 1-0..4-0,4-1  C 1-1,1-2,1-3,2-3,2-4,3-4,4-4  D 2-1,2-2,3-2,3-1  E 3-3,4-3,4-2.
+/// </summary>
+public class LineGameTests
+{
+    static readonly string[] A = { "0-0", "0-1", "0-2", "0-3", "0-4", "1-4" };
+    static readonly string[] B = { "1-0", "2-0", "3-0", "4-0", "4-1" };
+    static readonly string[] C = { "1-1", "1-2", "1-3", "2-3", "2-4", "3-4", "4-4" };
+    static readonly string[] D = { "2-1", "2-2", "3-2", "3-1" };
+    static readonly string[] E = { "3-3", "4-3", "4-2" };
+
+    /// Boots, opens the difficulty list for Line as a caller does, opens the group and its first tile.
+    static GameSession Enter(string difficulty)
+    {
+        var game = new GameSession();
+        game.Do("wait 1");
+        WEntry.instance.GetManager<UIManager>().OpenPanel<DifficultyPanel>(false, null, EGameType.Line);
+        game.Do("wait 0.5", "click diffculty_component_" + difficulty, "wait 1", "click level_component_" + difficulty, "wait 1");
+        game.NewLog();
+        return game;
+    }
+
+    /// The player's mouse over a cell: the mouse messages go to the cell's model (block), the object
+    /// holding its collider and WMouseDivertor; it is named as the n-th "block" on the screen.
+    static void Over(GameSession game, string screen, string cell)
+    {
+        string[] lines = screen.Split('\n');
+        int n = 0;
+        string owner = null;
+        foreach (string l in lines)
+        {
+            if (!l.StartsWith(" ")) owner = l.Trim();
+            else if (l.StartsWith("  block ")) { n++; if (owner == cell) break; }
+        }
+        game.Do("over block#" + n);
+    }
+
+    /// Mouse over the first cell, down, over each next cell, and up when asked.
+    static void Draw(GameSession game, string[] cells, bool release = true)
+    {
+        string screen = game.Show();
+        Over(game, screen, cells[0]);
+        game.Do("down");
+        foreach (string cell in cells.Skip(1)) Over(game, screen, cell);
+        if (release) game.Do("up");
+    }
+
+    /// The cell's lines on the screen: its model and the enabled renderers under it.
+    static string Cell(string screen, string cell)
+    {
+        string[] lines = screen.Split('\n');
+        int i = Array.IndexOf(lines, cell);
+        if (i < 0) return "";
+        return string.Join("\n", lines.Skip(i).TakeWhile((l, k) => k == 0 || l.StartsWith(" ")));
+    }
+
+    /// The colour of a cell's line pieces (its side pieces), or "" when no line runs through it.
+    static string LineColor(string screen, string cell)
+    {
+        Match m = Regex.Match(Cell(screen, cell), @"(left|right|top|down) sprite=side (color=#\w+)");
+        return m.Success ? m.Groups[2].Value : "";
+    }
+
+    static string EndColor(string screen, string cell)
+    {
+        return Regex.Match(Cell(screen, cell), @"big sprite=big (color=#\w+)").Groups[1].Value;
+    }
+
+    [Fact]
+    public void GuideLevel_BuildsTheGridAndTheFingerShowsOnlyTheGuidedLine()
+    {
+        using var game = Enter("easy");
+        string s = game.Show();
+        Assert.Contains("Text_title \"Easy\"", s);
+        Assert.Contains("Text_level \"1\"", s);
+        Assert.Equal(9, Regex.Matches(s, @"^\d-\d$", RegexOptions.Multiline).Count);
+        // each row's ends share a colour of their own; the middle column has none
+        Assert.Equal(EndColor(s, "0-0"), EndColor(s, "0-2"));
+        Assert.Equal(3, new[] { "0-0", "1-0", "2-0" }.Select(c => EndColor(s, c)).Where(c => c != "").Distinct().Count());
+        Assert.DoesNotContain("big", Cell(s, "1-1"));
+        Assert.Contains("Image_finger sprite=finger", s);
+
+        Draw(game, new[] { "1-0", "1-1" });
+        Assert.Equal("", LineColor(game.Show(), "1-1"));
+
+        Draw(game, new[] { "0-0", "0-1" }, release: false);
+        s = game.Show();
+        Assert.Equal(EndColor(s, "0-0"), LineColor(s, "0-1"));
+        Assert.DoesNotContain("Image_finger sprite", s);
+        game.Do("up");
+        Assert.Contains("Image_finger sprite=finger", game.Show());
+    }
+
+    [Fact]
+    public void DrawingEveryLine_PassesTheLevel_AndNextBuildsLevelTwo()
+    {
+        using var game = Enter("easy");
+        Draw(game, new[] { "0-0", "0-1", "0-2", "0-1" }, release: false);
+        string s = game.Show();
+        Assert.Equal("", LineColor(s, "0-2"));
+        Assert.Contains("small sprite=small", Cell(s, "0-1"));
+        Draw(game, new[] { "0-1", "0-2" });
+        Draw(game, new[] { "1-0", "1-1", "1-2" });
+        Assert.DoesNotContain("balance_panel", game.Show());
+        Draw(game, new[] { "2-0", "2-1", "2-2" });
+        game.Do("wait 0.5");
+        string log = game.NewLog();
+        Assert.Contains("audio 10012", log);
+        Assert.Contains("audio 10011", log);
+        Assert.Contains("新增通关信息 Line diff Easy key 10001", log);
+        Assert.Contains("MagicSdk.finishLevel(level_10001)", log);
+        Assert.Contains("MagicSdk.finishLevel(level_1)", log);
+        Assert.Equal(20, Singleton<PlayerInfoData>.Instance.exp);
+        s = game.Show();
+        Assert.Contains("Text_title \"Level Clear\"", s);
+        Assert.Contains("Text_level \"Level-1\"", s);
+        Assert.Contains("Img_title sprite=lines_logo", s);
+
+        game.Do("click Button_next", "wait 1");
+        s = game.Show();
+        Assert.DoesNotContain("balance_panel", s);
+        Assert.Contains("Text_level \"2\"", s);
+        Assert.Equal(16, Regex.Matches(s, @"^\d-\d$", RegexOptions.Multiline).Count);
+        Assert.DoesNotContain("Image_finger sprite", s);
+        Draw(game, new[] { "0-0", "0-1", "0-2", "0-3" });
+        Assert.Equal(EndColor(game.Show(), "0-0"), LineColor(game.Show(), "0-2"));
+    }
+
+    [Fact]
+    public void CrossingAnotherLine_CutsIt_BackingOffRestoresIt_ReleaseKeepsTheCut()
+    {
+        using var game = Enter("medium");
+        Draw(game, A.Take(3).ToArray());
+        Draw(game, new[] { "1-1", "0-1" }, release: false);
+        string s = game.Show();
+        Assert.Equal(EndColor(s, "1-1"), LineColor(s, "0-1"));
+        Assert.Equal("", LineColor(s, "0-2"));
+        Assert.Contains("audio 10013", game.NewLog());
+
+        Over(game, s, "1-1");
+        s = game.Show();
+        Assert.Equal(EndColor(s, "0-0"), LineColor(s, "0-1"));
+        Assert.Equal(EndColor(s, "0-0"), LineColor(s, "0-2"));
+        Over(game, s, "0-1");
+        game.Do("up");
+        s = game.Show();
+        Assert.Equal(EndColor(s, "1-1"), LineColor(s, "0-1"));
+        Assert.Equal("", LineColor(s, "0-2"));
+        Assert.Equal("", LineColor(s, "0-0"));
+    }
+
+    [Fact]
+    public void BackStepAndKeyH_TakeBackTheLastDrawnColours()
+    {
+        using var game = Enter("medium");
+        Draw(game, A.Take(3).ToArray());
+        Draw(game, E.Take(2).ToArray());
+        game.Do("click Button_backStep");
+        string s = game.Show();
+        Assert.Equal("", LineColor(s, "4-3"));
+        Assert.NotEqual("", LineColor(s, "0-1"));
+        Assert.Contains("MagicSdk.onEvent(use_back, level_51)", game.NewLog());
+        game.Do("key H");
+        Assert.Equal("", LineColor(game.Show(), "0-1"));
+    }
+
+    [Fact]
+    public void Prompt_WithTwentyFiveCoins_CompletesOneLineAndTakesTheCoins()
+    {
+        using var game = Enter("medium");
+        Assert.Contains("Button_prompt (button, disabled)", game.Show());
+        game.Do("click Button_ad", "click Button_prompt");
+        string s = game.Show();
+        foreach (string cell in A.Skip(1).Take(4)) Assert.Equal(EndColor(s, "0-0"), LineColor(s, cell));
+        Assert.Equal("", LineColor(s, "1-1"));
+        Assert.Contains("Text_coin \"0\"", s);
+        Assert.Contains("Button_prompt (button, disabled)", s);
+        string log = game.NewLog();
+        Assert.Contains("MagicSdk.onEvent(use_hint, level_51)", log);
+        Assert.Contains("audio 10010", log);
+    }
+
+    [Fact]
+    public void MenuRestart_ClearsTheLines_AndHomeGoesToTheMainScreen()
+    {
+        using var game = Enter("medium");
+        Draw(game, A.Take(3).ToArray());
+        game.Do("click Button_menu", "click Button_restart");
+        string s = game.Show();
+        Assert.DoesNotContain("option_panel", s);
+        Assert.Equal("", LineColor(s, "0-1"));
+        Assert.Contains("MagicSdk.onEvent(use_restart, level_51)", game.NewLog());
+        game.Do("click Button_menu", "click Button_home#2", "wait 1");
+        s = game.Show();
+        Assert.Contains("home_panel", s);
+        Assert.DoesNotContain("line_gaming_panel", s);
+    }
+
+    [Fact]
+    public void BackAndChoose_ReturnToTheLineListAtThatDifficulty()
+    {
+        using var game = Enter("medium");
+        game.Do("click Button_back", "wait 1");
+        string s = game.Show();
+        Assert.Contains("Text_title \"Line\"", s);
+        Assert.Contains("level_component_medium", s);
+        Assert.Contains("MagicSdk.failLevel(level_51)", game.NewLog());
+        game.Do("click level_component_medium", "wait 1", "click Button_menu", "click Button_choose", "wait 1");
+        s = game.Show();
+        Assert.Contains("Text_title \"Line\"", s);
+        Assert.Contains("level_component_medium", s);
+        Assert.DoesNotContain("line_gaming_panel", s);
+    }
+
+    [Fact]
+    public void JoinedEndsLeavingCellsEmpty_DoNotPass_UntilEveryCellIsCovered()
+    {
+        using var game = Enter("medium");
+        foreach (string[] line in new[] { A, B, C, E }) Draw(game, line);
+        Draw(game, new[] { "2-1", "3-1" });
+        Assert.DoesNotContain("balance_panel", game.Show());
+        Draw(game, D);
+        Assert.Contains("Text_title \"Level Clear\"", game.Show());
+    }
+
+    [Fact]
+    public void ALine_TakesNoDiagonalStep_NoOtherEnd_AndStopsAtItsOwnEnd()
+    {
+        using var game = Enter("medium");
+        Draw(game, new[] { "1-1", "2-2", "1-0", "1-2" });
+        string s = game.Show();
+        Assert.Equal("", LineColor(s, "2-2"));
+        Assert.Equal("", LineColor(s, "1-0"));
+        Assert.Equal(EndColor(s, "1-1"), LineColor(s, "1-2"));
+        Draw(game, new[] { "3-3", "4-3", "4-2", "4-1" });
+        s = game.Show();
+        Assert.Equal(EndColor(s, "3-3"), LineColor(s, "4-2"));
+        Assert.Equal("", LineColor(s, "4-1"));
+    }
+}
