@@ -91,7 +91,11 @@ public class PlayerSession
                 GameObject go = FindObject(rest);
                 if (go == null) return NoObject(rest);
                 Input.SetMousePosition(EventSystem.ScreenPosition(go));
-                Engine.MouseOver(go);
+                // As in Unity, the mouse messages go to the collider under the pointer.
+                Camera camera = EventSystem.WorldCamera();
+                Collider2D hit = go.transform.root.name == "Canvas" || camera == null ? null
+                    : Physics2D.OverlapPoint(camera.ScreenToWorldPoint(Input.mousePosition));
+                Engine.MouseOver(hit != null ? hit.gameObject : go);
                 Step();
                 return "";
             }

@@ -30,28 +30,17 @@ public class LineGameTests
         return game;
     }
 
-    /// The player's mouse over a cell: the mouse messages go to the cell's model (block), the object
-    /// holding its collider and WMouseDivertor; it is named as the n-th "block" on the screen.
-    static void Over(GameSession game, string screen, string cell)
+    static void Over(GameSession game, string cell)
     {
-        string[] lines = screen.Split('\n');
-        int n = 0;
-        string owner = null;
-        foreach (string l in lines)
-        {
-            if (!l.StartsWith(" ")) owner = l.Trim();
-            else if (l.StartsWith("  block ")) { n++; if (owner == cell) break; }
-        }
-        game.Do("over block#" + n);
+        Assert.Equal("", game.Do("over " + cell));
     }
 
     /// Mouse over the first cell, down, over each next cell, and up when asked.
     static void Draw(GameSession game, string[] cells, bool release = true)
     {
-        string screen = game.Show();
-        Over(game, screen, cells[0]);
+        Over(game, cells[0]);
         game.Do("down");
-        foreach (string cell in cells.Skip(1)) Over(game, screen, cell);
+        foreach (string cell in cells.Skip(1)) Over(game, cell);
         if (release) game.Do("up");
     }
 
@@ -87,8 +76,11 @@ public class LineGameTests
         // each row's ends share a colour of their own; the middle column has none
         Assert.Equal(EndColor(s, "0-0"), EndColor(s, "0-2"));
         Assert.Equal(3, new[] { "0-0", "1-0", "2-0" }.Select(c => EndColor(s, c)).Where(c => c != "").Distinct().Count());
-        Assert.DoesNotContain("big", Cell(s, "1-1"));
+        Assert.DoesNotContain("big sprite", Cell(s, "1-1"));
         Assert.Contains("Image_finger sprite=finger", s);
+        UnityEngine.Vector3 at = PlayerSession.FindObject("Image_finger").transform.position;
+        game.Do("wait 1");
+        Assert.NotEqual(at, PlayerSession.FindObject("Image_finger").transform.position);
 
         Draw(game, new[] { "1-0", "1-1" });
         Assert.Equal("", LineColor(game.Show(), "1-1"));
@@ -97,8 +89,11 @@ public class LineGameTests
         s = game.Show();
         Assert.Equal(EndColor(s, "0-0"), LineColor(s, "0-1"));
         Assert.DoesNotContain("Image_finger sprite", s);
+        Assert.DoesNotContain("light sprite", Cell(s, "0-1"));
         game.Do("up");
-        Assert.Contains("Image_finger sprite=finger", game.Show());
+        s = game.Show();
+        Assert.Contains("Image_finger sprite=finger", s);
+        Assert.Contains("light sprite", Cell(s, "0-1"));
     }
 
     [Fact]
@@ -147,11 +142,11 @@ public class LineGameTests
         Assert.Equal("", LineColor(s, "0-2"));
         Assert.Contains("audio 10013", game.NewLog());
 
-        Over(game, s, "1-1");
+        Over(game, "1-1");
         s = game.Show();
         Assert.Equal(EndColor(s, "0-0"), LineColor(s, "0-1"));
         Assert.Equal(EndColor(s, "0-0"), LineColor(s, "0-2"));
-        Over(game, s, "0-1");
+        Over(game, "0-1");
         game.Do("up");
         s = game.Show();
         Assert.Equal(EndColor(s, "1-1"), LineColor(s, "0-1"));
@@ -242,9 +237,9 @@ public class LineGameTests
         Assert.Equal("", LineColor(s, "2-2"));
         Assert.Equal("", LineColor(s, "1-0"));
         Assert.Equal(EndColor(s, "1-1"), LineColor(s, "1-2"));
-        Draw(game, new[] { "3-3", "4-3", "4-2", "4-1" });
+        Draw(game, new[] { "3-3", "4-3", "4-2", "3-2" });
         s = game.Show();
         Assert.Equal(EndColor(s, "3-3"), LineColor(s, "4-2"));
-        Assert.Equal("", LineColor(s, "4-1"));
+        Assert.Equal("", LineColor(s, "3-2"));
     }
 }

@@ -241,16 +241,16 @@ public class RatingTests
     }
 
     /// <summary>
-    /// Draws each line of a 4x4 line level from end to end (cells found as the n-th "block", last cell first).
+    /// Draws each line of a 4x4 line level from end to end (cell i is row i/4, column i%4).
     /// </summary>
     static void DrawLines(GameSession game, params int[][] lines)
     {
         foreach (int[] line in lines)
         {
-            game.Do("over block#" + (16 - line[0]), "down");
+            game.Do("over " + line[0] / 4 + "-" + line[0] % 4, "down");
             for (int i = 1; i < line.Length; i++)
             {
-                game.Do("over block#" + (16 - line[i]));
+                game.Do("over " + line[i] / 4 + "-" + line[i] % 4);
             }
             game.Do("up", "wait 0.3");
         }
