@@ -111,22 +111,6 @@ namespace UnityEngine
             return type == null || type.IsInstanceOfType(m_Asset) ? m_Asset : null;
         }
 
-        public string[] GetAllAssetNames()
-        {
-            if (m_Asset is AssetBundleManifest) return new[] { "assetbundlemanifest" };
-            string file = Path.GetFileName(m_Path);
-            return new[] { file.EndsWith(".bundle", StringComparison.OrdinalIgnoreCase) ? file.Substring(0, file.Length - ".bundle".Length) : file };
-        }
-
-        /// Forgets the bundle so the file can be loaded again; loaded assets stay usable.
-        public void Unload(bool unloadAllLoadedObjects)
-        {
-            if (s_Loaded.TryGetValue(m_Path, out AssetBundle b) && ReferenceEquals(b, this)) s_Loaded.Remove(m_Path);
-            if (unloadAllLoadedObjects && !(m_Asset is GameObject)) m_Asset.m_Destroyed = true;
-            else if (unloadAllLoadedObjects && m_Asset is GameObject go) go.DestroyTree(false);
-            m_Destroyed = true;
-        }
-
         /// Engine-internal (Engine.Reset): forgets every loaded bundle.
         internal static void ForgetAll() { s_Loaded.Clear(); }
     }

@@ -60,7 +60,6 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { lock (s_Lock) Values[key] = Element(value); }
-        public static void SetFloat(string key, float value) { lock (s_Lock) Values[key] = Element(value); }
         public static void SetString(string key, string value) { lock (s_Lock) Values[key] = Element(value ?? ""); }
 
         public static int GetInt(string key) { return GetInt(key, 0); }
@@ -70,17 +69,6 @@ namespace UnityEngine
             lock (s_Lock)
             {
                 if (Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number && e.TryGetInt32(out int v)) return v;
-                return defaultValue;
-            }
-        }
-
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            lock (s_Lock)
-            {
-                if (Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number) return e.GetSingle();
                 return defaultValue;
             }
         }
@@ -95,12 +83,6 @@ namespace UnityEngine
                 return defaultValue;
             }
         }
-
-        public static bool HasKey(string key) { lock (s_Lock) return Values.ContainsKey(key); }
-
-        public static void DeleteKey(string key) { lock (s_Lock) Values.Remove(key); }
-
-        public static void DeleteAll() { lock (s_Lock) Values.Clear(); }
 
         /// Writes the values to the file (nothing to write if they were never read).
         public static void Save()

@@ -34,14 +34,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector2[] GetPath(int index) { return (Vector2[])m_Paths[index].Clone(); }
-
-        public void SetPath(int index, Vector2[] points)
-        {
-            if (index >= m_Paths.Count) pathCount = index + 1;
-            m_Paths[index] = points == null ? new Vector2[0] : (Vector2[])points.Clone();
-        }
-
         internal override IEnumerable<Vector2[]> WorldPaths()
         {
             foreach (Vector2[] path in m_Paths)

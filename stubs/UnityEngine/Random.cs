@@ -20,6 +20,5 @@ namespace UnityEngine
 
         public static float value { get { return (float)s_Rng.NextDouble(); } }
 
-        public static void InitState(int seed) { s_Rng = new System.Random(seed); }
     }
 }

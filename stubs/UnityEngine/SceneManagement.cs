@@ -7,8 +7,6 @@ namespace UnityEngine.SceneManagement
 
         public string name { get; private set; }
 
-        public bool IsValid() { return name != null; }
-
         /// The scene's root objects, inactive ones included, in hierarchy order.
         public GameObject[] GetRootGameObjects()
         {

@@ -6,11 +6,5 @@ namespace UnityEngine
         public static int width { get; private set; } = 720;
         public static int height { get; private set; } = 1280;
 
-        /// Engine-internal: sets the screen size in pixels.
-        public static void SetSize(int width, int height)
-        {
-            Screen.width = width;
-            Screen.height = height;
-        }
     }
 }

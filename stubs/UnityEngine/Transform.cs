@@ -194,13 +194,6 @@ namespace UnityEngine
             return current;
         }
 
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; t != null; t = t.m_Parent)
-                if (ReferenceEquals(t, parent)) return true;
-            return false;
-        }
-
         private List<GameObject> SiblingList(out List<Transform> tfs)
         {
             tfs = m_Parent != null ? m_Parent.m_Children : null;
@@ -230,6 +223,5 @@ namespace UnityEngine
 
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
     }
 }
