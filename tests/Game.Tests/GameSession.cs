@@ -53,6 +53,70 @@ public sealed class GameSession : IDisposable
     }
 
     /// <summary>
+    /// The screen's lines of the first object named name and of everything shown under it.
+    /// </summary>
+    public static string Node(string screen, string name)
+    {
+        string[] lines = screen.Split('\n');
+        int start = Array.FindIndex(lines, l => l.Trim() == name || l.Trim().StartsWith(name + " "));
+        if (start < 0)
+        {
+            return "";
+        }
+        int indent = lines[start].Length - lines[start].TrimStart().Length;
+        int end = start + 1;
+        while (end < lines.Length && lines[end].Length - lines[end].TrimStart().Length > indent)
+        {
+            end++;
+        }
+        return string.Join("\n", lines, start, end - start);
+    }
+
+    /// <summary>
+    /// A line of the line game drawn as a person would: the mouse over the first cell, down, over
+    /// each next cell (named row-column), and up when asked.
+    /// </summary>
+    public void DrawLine(string[] cells, bool release = true)
+    {
+        foreach (string cell in cells)
+        {
+            Assert.Equal("", Do("over " + cell));
+            if (cell == cells[0])
+            {
+                Do("down");
+            }
+        }
+        if (release)
+        {
+            Do("up");
+        }
+    }
+
+    /// <summary>
+    /// From the main screen: Play, Easy, the first tile (the guide level 10001), and its guided
+    /// pipes pressed in turn, which clears it.
+    /// </summary>
+    public void PassGuideLevel()
+    {
+        Do("wait 1", "click Button_play", "wait 1", "click diffculty_component_easy", "wait 1",
+            "click level_component_easy", "wait 2",
+            "click pipe_item_1_0", "wait 0.6", "click pipe_item_2_0", "wait 0.6", "click pipe_item_2_1", "wait 1.1");
+    }
+
+    /// <summary>
+    /// On Easy level 2 (10002): its path turned into place, a press turning a pipe by -90, which
+    /// clears it.
+    /// </summary>
+    public void SolveEasyLevel2()
+    {
+        foreach (string item in new[] { "1_0", "1_0", "1_0", "1_1", "1_2", "1_2", "1_2", "2_2", "3_2", "3_2", "3_2" })
+        {
+            Do("click pipe_item_" + item, "wait 0.6");
+        }
+        Do("wait 0.5");
+    }
+
+    /// <summary>
     /// What the game logged since the last call.
     /// </summary>
     public string NewLog()

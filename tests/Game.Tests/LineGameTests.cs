@@ -30,20 +30,6 @@ public class LineGameTests
         return game;
     }
 
-    static void Over(GameSession game, string cell)
-    {
-        Assert.Equal("", game.Do("over " + cell));
-    }
-
-    /// Mouse over the first cell, down, over each next cell, and up when asked.
-    static void Draw(GameSession game, string[] cells, bool release = true)
-    {
-        Over(game, cells[0]);
-        game.Do("down");
-        foreach (string cell in cells.Skip(1)) Over(game, cell);
-        if (release) game.Do("up");
-    }
-
     /// The cell's lines on the screen: its model and the enabled renderers under it.
     static string Cell(string screen, string cell)
     {
@@ -82,10 +68,10 @@ public class LineGameTests
         game.Do("wait 1");
         Assert.NotEqual(at, PlayerSession.FindObject("Image_finger").transform.position);
 
-        Draw(game, new[] { "1-0", "1-1" });
+        game.DrawLine(new[] { "1-0", "1-1" });
         Assert.Equal("", LineColor(game.Show(), "1-1"));
 
-        Draw(game, new[] { "0-0", "0-1" }, release: false);
+        game.DrawLine(new[] { "0-0", "0-1" }, release: false);
         s = game.Show();
         Assert.Equal(EndColor(s, "0-0"), LineColor(s, "0-1"));
         Assert.DoesNotContain("Image_finger sprite", s);
@@ -100,14 +86,14 @@ public class LineGameTests
     public void DrawingEveryLine_PassesTheLevel_AndNextBuildsLevelTwo()
     {
         using var game = Enter("easy");
-        Draw(game, new[] { "0-0", "0-1", "0-2", "0-1" }, release: false);
+        game.DrawLine(new[] { "0-0", "0-1", "0-2", "0-1" }, release: false);
         string s = game.Show();
         Assert.Equal("", LineColor(s, "0-2"));
         Assert.Contains("small sprite=small", Cell(s, "0-1"));
-        Draw(game, new[] { "0-1", "0-2" });
-        Draw(game, new[] { "1-0", "1-1", "1-2" });
+        game.DrawLine(new[] { "0-1", "0-2" });
+        game.DrawLine(new[] { "1-0", "1-1", "1-2" });
         Assert.DoesNotContain("balance_panel", game.Show());
-        Draw(game, new[] { "2-0", "2-1", "2-2" });
+        game.DrawLine(new[] { "2-0", "2-1", "2-2" });
         game.Do("wait 0.5");
         string log = game.NewLog();
         Assert.Contains("audio 10012", log);
@@ -127,7 +113,7 @@ public class LineGameTests
         Assert.Contains("Text_level \"2\"", s);
         Assert.Equal(16, Regex.Matches(s, @"^\d-\d$", RegexOptions.Multiline).Count);
         Assert.DoesNotContain("Image_finger sprite", s);
-        Draw(game, new[] { "0-0", "0-1", "0-2", "0-3" });
+        game.DrawLine(new[] { "0-0", "0-1", "0-2", "0-3" });
         Assert.Equal(EndColor(game.Show(), "0-0"), LineColor(game.Show(), "0-2"));
     }
 
@@ -135,18 +121,18 @@ public class LineGameTests
     public void CrossingAnotherLine_CutsIt_BackingOffRestoresIt_ReleaseKeepsTheCut()
     {
         using var game = Enter("medium");
-        Draw(game, A.Take(3).ToArray());
-        Draw(game, new[] { "1-1", "0-1" }, release: false);
+        game.DrawLine(A.Take(3).ToArray());
+        game.DrawLine(new[] { "1-1", "0-1" }, release: false);
         string s = game.Show();
         Assert.Equal(EndColor(s, "1-1"), LineColor(s, "0-1"));
         Assert.Equal("", LineColor(s, "0-2"));
         Assert.Contains("audio 10013", game.NewLog());
 
-        Over(game, "1-1");
+        game.Do("over 1-1");
         s = game.Show();
         Assert.Equal(EndColor(s, "0-0"), LineColor(s, "0-1"));
         Assert.Equal(EndColor(s, "0-0"), LineColor(s, "0-2"));
-        Over(game, "0-1");
+        game.Do("over 0-1");
         game.Do("up");
         s = game.Show();
         Assert.Equal(EndColor(s, "1-1"), LineColor(s, "0-1"));
@@ -158,8 +144,8 @@ public class LineGameTests
     public void BackStepAndKeyH_TakeBackTheLastDrawnColours()
     {
         using var game = Enter("medium");
-        Draw(game, A.Take(3).ToArray());
-        Draw(game, E.Take(2).ToArray());
+        game.DrawLine(A.Take(3).ToArray());
+        game.DrawLine(E.Take(2).ToArray());
         game.Do("click Button_backStep");
         string s = game.Show();
         Assert.Equal("", LineColor(s, "4-3"));
@@ -189,7 +175,7 @@ public class LineGameTests
     public void MenuRestart_ClearsTheLines_AndHomeGoesToTheMainScreen()
     {
         using var game = Enter("medium");
-        Draw(game, A.Take(3).ToArray());
+        game.DrawLine(A.Take(3).ToArray());
         game.Do("click Button_menu", "click Button_restart");
         string s = game.Show();
         Assert.DoesNotContain("option_panel", s);
@@ -221,10 +207,10 @@ public class LineGameTests
     public void JoinedEndsLeavingCellsEmpty_DoNotPass_UntilEveryCellIsCovered()
     {
         using var game = Enter("medium");
-        foreach (string[] line in new[] { A, B, C, E }) Draw(game, line);
-        Draw(game, new[] { "2-1", "3-1" });
+        foreach (string[] line in new[] { A, B, C, E }) game.DrawLine(line);
+        game.DrawLine(new[] { "2-1", "3-1" });
         Assert.DoesNotContain("balance_panel", game.Show());
-        Draw(game, D);
+        game.DrawLine(D);
         Assert.Contains("Text_title \"Level Clear\"", game.Show());
     }
 
@@ -232,12 +218,12 @@ public class LineGameTests
     public void ALine_TakesNoDiagonalStep_NoOtherEnd_AndStopsAtItsOwnEnd()
     {
         using var game = Enter("medium");
-        Draw(game, new[] { "1-1", "2-2", "1-0", "1-2" });
+        game.DrawLine(new[] { "1-1", "2-2", "1-0", "1-2" });
         string s = game.Show();
         Assert.Equal("", LineColor(s, "2-2"));
         Assert.Equal("", LineColor(s, "1-0"));
         Assert.Equal(EndColor(s, "1-1"), LineColor(s, "1-2"));
-        Draw(game, new[] { "3-3", "4-3", "4-2", "3-2" });
+        game.DrawLine(new[] { "3-3", "4-3", "4-2", "3-2" });
         s = game.Show();
         Assert.Equal(EndColor(s, "3-3"), LineColor(s, "4-2"));
         Assert.Equal("", LineColor(s, "3-2"));

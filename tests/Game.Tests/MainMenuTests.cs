@@ -19,21 +19,6 @@ public class MainMenuTests
             .Select(m => int.Parse(m.Groups[1].Value)).ToList();
     }
 
-    /// The lines of the first node named name (its line starts with name) and of its children.
-    static string Node(string screen, string name)
-    {
-        string[] lines = screen.Split('\n');
-        int start = System.Array.FindIndex(lines, l => l.TrimStart().StartsWith(name + " ") || l.Trim() == name);
-        if (start < 0) return "";
-        int indent = lines[start].Length - lines[start].TrimStart().Length;
-        var block = new List<string> { lines[start] };
-        for (int i = start + 1; i < lines.Length && lines[i].Length - lines[i].TrimStart().Length > indent; i++)
-        {
-            block.Add(lines[i]);
-        }
-        return string.Join("\n", block);
-    }
-
     static int Count(string screen, string text)
     {
         return Regex.Matches(screen, Regex.Escape(text)).Count;
@@ -55,7 +40,7 @@ public class MainMenuTests
 
         Assert.Contains("Text_title \"Game Stats\"", screen);
         Assert.DoesNotContain("home_panel", screen);
-        string easy = Node(screen, "medal_component_easy");
+        string easy = GameSession.Node(screen, "medal_component_easy");
         Assert.Contains("Text_level \"Easy\"", easy);
         Assert.Contains("Text_lab \"Levels Completed\"", easy);
         Assert.Contains("Text_rate \"0/" + PipeKeys(EDifficulty.Easy).Count + "\"", easy);
@@ -63,7 +48,7 @@ public class MainMenuTests
         Assert.Contains("Text_rate \"00:00\"", easy);
         Assert.Contains("Image_badge_dark", easy);
         Assert.DoesNotContain("Image_badge_light", easy);
-        Assert.Contains("Text_rate \"0/" + PipeKeys(EDifficulty.Medium).Count + "\"", Node(screen, "medal_component_medium"));
+        Assert.Contains("Text_rate \"0/" + PipeKeys(EDifficulty.Medium).Count + "\"", GameSession.Node(screen, "medal_component_medium"));
         Assert.DoesNotContain("medal_component_advanced", screen);
     }
 
@@ -104,13 +89,13 @@ public class MainMenuTests
         Assert.DoesNotContain("home_panel", screen);
         Assert.DoesNotContain("toggle_panel", screen);
         Assert.Contains("Text_title \"Pipe\"", screen);
-        string easy = Node(screen, "diffculty_component_easy");
+        string easy = GameSession.Node(screen, "diffculty_component_easy");
         Assert.Contains("Text_lable \"Easy\"", easy);
         Assert.Contains("Text_lable_progress \"-0/" + PipeKeys(EDifficulty.Easy).Count + "-\"", easy);
         Assert.Contains("badge_dark", easy);
         Assert.DoesNotContain("badge_light", easy);
         Assert.DoesNotContain("level_component", screen);
-        Assert.Contains("Text_lable_progress \"-0/" + PipeKeys(EDifficulty.Medium).Count + "-\"", Node(screen, "diffculty_component_medium"));
+        Assert.Contains("Text_lable_progress \"-0/" + PipeKeys(EDifficulty.Medium).Count + "-\"", GameSession.Node(screen, "diffculty_component_medium"));
         Assert.DoesNotContain("diffculty_component_advanced", screen);
         Assert.DoesNotContain("diffculty_component_expert", screen);
     }
@@ -120,11 +105,11 @@ public class MainMenuTests
     {
         using var game = OpenDifficultyList();
         game.Do("click diffculty_component_easy", "wait 1");
-        string easy = Node(game.Show(), "diffculty_component_easy");
+        string easy = GameSession.Node(game.Show(), "diffculty_component_easy");
 
         int count = PipeKeys(EDifficulty.Easy).Count;
         Assert.Equal(count, Count(easy, "level_component_easy (button)"));
-        string first = Node(easy, "level_component_easy");
+        string first = GameSession.Node(easy, "level_component_easy");
         Assert.Contains("Text_lable_open \"1\"", first);
         Assert.Contains("Text \"NEW\"", first);
         Assert.Equal(1, Count(easy, "Text_lable_open"));
@@ -196,7 +181,7 @@ public class MainMenuTests
         List<int> keys = PipeKeys(EDifficulty.Easy);
         Singleton<PlayerInfoData>.Instance.UpdateLevelInfo(EGameType.Pipe, EDifficulty.Easy, keys[0], 75f);
         game.Do("click Button_play", "click diffculty_component_easy", "wait 1");
-        string easy = Node(game.Show(), "diffculty_component_easy");
+        string easy = GameSession.Node(game.Show(), "diffculty_component_easy");
 
         Assert.Contains("Text_lable_progress \"-1/" + keys.Count + "-\"", easy);
         Assert.Equal(2, Count(easy, "Text_lable_open"));
@@ -235,7 +220,7 @@ public class MainMenuTests
 
         Singleton<PlayerInfoData>.Instance.UpdateLevelInfo(EGameType.Pipe, EDifficulty.Easy, keys[0], 30f);
         Singleton<PlayerInfoData>.Instance.UpdateLevelInfo(EGameType.Pipe, EDifficulty.Easy, keys[1], 100f);
-        string easy = Node(game.Show(), "medal_component_easy");
+        string easy = GameSession.Node(game.Show(), "medal_component_easy");
         Assert.Contains("Text_rate \"2/" + keys.Count + "\"", easy);
         Assert.Contains("Text_rate \"1:05\"", easy);
         Assert.Contains("Image_badge_dark", easy);
@@ -244,10 +229,10 @@ public class MainMenuTests
         {
             Singleton<PlayerInfoData>.Instance.UpdateLevelInfo(EGameType.Pipe, EDifficulty.Easy, key, 65f);
         }
-        easy = Node(game.Show(), "medal_component_easy");
+        easy = GameSession.Node(game.Show(), "medal_component_easy");
         Assert.Contains("Text_rate \"" + keys.Count + "/" + keys.Count + "\"", easy);
         Assert.Contains("Image_badge_light", easy);
         Assert.DoesNotContain("Image_badge_dark", easy);
-        Assert.Contains("Image_badge_dark", Node(game.Show(), "medal_component_medium"));
+        Assert.Contains("Image_badge_dark", GameSession.Node(game.Show(), "medal_component_medium"));
     }
 }

@@ -19,17 +19,6 @@ public class PipeGameTests
         return screen.Split('\n').FirstOrDefault(l => l.Trim() == name || l.Trim().StartsWith(name + " ")) ?? "";
     }
 
-    /// The named object's line and the lines of everything shown under it.
-    static string Block(string screen, string name)
-    {
-        string[] lines = screen.Split('\n');
-        int i = Array.FindIndex(lines, l => l.Trim() == name || l.Trim().StartsWith(name + " "));
-        if (i < 0) return "";
-        int depth = lines[i].Length - lines[i].TrimStart().Length;
-        var block = lines.Skip(i).TakeWhile((l, n) => n == 0 || l.Length - l.TrimStart().Length > depth);
-        return string.Join("\n", block);
-    }
-
     /// How far apart two angles are, in degrees (0 to 180).
     static float Turn(float a, float b)
     {
@@ -50,33 +39,13 @@ public class PipeGameTests
             "click level_component_" + difficulty + "#" + tile, "wait 2");
     }
 
-    /// Easy 1, the guide: the finger goes 1_0, 2_0, 2_1, each needing one press.
-    static void SolveGuide(GameSession game)
-    {
-        OpenTile(game, "easy", 1);
-        Press(game, "1_0");
-        Press(game, "2_0");
-        Press(game, "2_1");
-        game.Do("wait 0.5");
-    }
-
-    static void SolveEasy2(GameSession game)
-    {
-        Press(game, "1_0", 3);
-        Press(game, "1_1");
-        Press(game, "1_2", 3);
-        Press(game, "2_2");
-        Press(game, "3_2", 3);
-        game.Do("wait 0.5");
-    }
-
     [Fact]
     public void GuideLevel_FingerLeadsEachPress_AndClearsTheLevel()
     {
         using var game = new GameSession();
         OpenTile(game, "easy", 1);
         string screen = game.Show();
-        Assert.Contains("Image_finger", Block(screen, "pipe_item_1_0"));
+        Assert.Contains("Image_finger", GameSession.Node(screen, "pipe_item_1_0"));
         Assert.Contains("(button, disabled)", Line(screen, "pipe_item_2_0"));
         Assert.Contains("(button, disabled)", Line(screen, "Button_menu"));
         Assert.Contains("(button, disabled)", Line(screen, "Button_prompt"));
@@ -90,7 +59,7 @@ public class PipeGameTests
         Press(game, "1_0");
         screen = game.Show();
         Assert.Contains(Red, Line(screen, "pipe_straight_1_0"));
-        Assert.Contains("Image_finger", Block(screen, "pipe_item_2_0"));
+        Assert.Contains("Image_finger", GameSession.Node(screen, "pipe_item_2_0"));
         Assert.Contains("(button, disabled)", Line(screen, "pipe_item_1_0"));
         Assert.DoesNotContain("balance_panel", screen);
 
@@ -99,7 +68,7 @@ public class PipeGameTests
         screen = game.Show();
         Assert.Contains(Red, Line(screen, "pipe_straight_2_1"));
         Assert.DoesNotContain("Image_finger", screen);
-        string balance = Block(screen, "balance_panel");
+        string balance = GameSession.Node(screen, "balance_panel");
         Assert.Contains("\"Level Clear\"", balance);
         Assert.Contains("\"Level-1\"", balance);
         Assert.Contains("\"Easy\"", balance);
@@ -111,7 +80,7 @@ public class PipeGameTests
     public void Next_LoadsLevel2_WherePressesTurnAndSolvingLevelsUp()
     {
         using var game = new GameSession();
-        SolveGuide(game);
+        game.PassGuideLevel();
         game.Do("click Button_next", "wait 2");
         string screen = game.Show();
         Assert.Contains("\"2\"", Line(screen, "Text_level"));
@@ -131,9 +100,9 @@ public class PipeGameTests
         Assert.True(Turn(start, corner.localEulerAngles.z) < 0.5f);
 
         game.NewLog();
-        SolveEasy2(game);
+        game.SolveEasyLevel2();
         screen = game.Show();
-        Assert.Contains("\"Level-2\"", Block(screen, "balance_panel"));
+        Assert.Contains("\"Level-2\"", GameSession.Node(screen, "balance_panel"));
         // 30 + 30 exp passes the 50 of level 2: the level's award of 20 coins is added.
         Assert.Contains("\"2\"", Line(screen, "level_star_text"));
         Assert.Contains("\"20\"", Line(screen, "Text_coin"));
@@ -147,9 +116,9 @@ public class PipeGameTests
     public void MixLevel_ClearsOnlyWhenTheTwoFlowsMeet()
     {
         using var game = new GameSession();
-        SolveGuide(game);
+        game.PassGuideLevel();
         game.Do("click Button_next", "wait 2");
-        SolveEasy2(game);
+        game.SolveEasyLevel2();
         game.Do("click Button_next", "wait 2");
 
         // Red runs through the tee to the orange end pipe: not its colour, so no clear.
@@ -172,7 +141,7 @@ public class PipeGameTests
         {
             Assert.Contains(Orange, Line(screen, pipe));
         }
-        Assert.Contains("\"Level-3\"", Block(screen, "balance_panel"));
+        Assert.Contains("\"Level-3\"", GameSession.Node(screen, "balance_panel"));
     }
 
     [Fact]
@@ -192,7 +161,7 @@ public class PipeGameTests
         game.Do("wait 0.5");
         screen = game.Show();
         Assert.Contains(Red, Line(screen, "pipe_corner_3_1"));
-        Assert.Contains("\"Medium\"", Block(screen, "balance_panel"));
+        Assert.Contains("\"Medium\"", GameSession.Node(screen, "balance_panel"));
         Assert.Contains("MagicSdk.finishLevel(level_51)", game.NewLog());
     }
 }

@@ -63,18 +63,6 @@ public class PipeToolsTests
         return "pipe_item_" + m.Groups[1].Value;
     }
 
-    /// The lines of the first node named name and of its children.
-    static string Node(string screen, string name)
-    {
-        string[] lines = screen.Split('\n');
-        int start = Array.FindIndex(lines, l => l.TrimStart().StartsWith(name + " ") || l.Trim() == name);
-        if (start < 0) return "";
-        int indent = lines[start].Length - lines[start].TrimStart().Length;
-        int end = start + 1;
-        while (end < lines.Length && lines[end].Length - lines[end].TrimStart().Length > indent) end++;
-        return string.Join("\n", lines, start, end - start);
-    }
-
     [Fact]
     public void HintWithoutCoinsChangesNothing()
     {
@@ -180,7 +168,7 @@ public class PipeToolsTests
     {
         using var game = OpenLevel2();
         game.Do("click Button_menu", "wait 0.3");
-        string menu = Node(game.Show(), "option_panel");
+        string menu = GameSession.Node(game.Show(), "option_panel");
         Assert.Contains("Text_title \"Option\"", menu);
         Assert.Contains("Toggle_sound [on]", menu);
         Assert.Contains("Text_lable \"Sound On\"", menu);
@@ -192,7 +180,7 @@ public class PipeToolsTests
         Assert.Contains("audio 10015 volume 0", game.NewLog());
 
         game.Do("click Button_menu", "wait 0.3");
-        menu = Node(game.Show(), "option_panel");
+        menu = GameSession.Node(game.Show(), "option_panel");
         Assert.Contains("Toggle_sound [off]", menu);
         Assert.Contains("Text_lable \"Sound Off\"", menu);
         game.Do("click Toggle_sound", "click Button_close", "wait 0.3");
@@ -227,8 +215,8 @@ public class PipeToolsTests
         string screen = game.Show();
         Assert.Contains("MagicSdk.failLevel(level_2)", game.NewLog());
         Assert.DoesNotContain("pipe_gaming_panel", screen);
-        Assert.Contains("level_component_easy", Node(screen, "diffculty_component_easy"));
-        Assert.DoesNotContain("level_component", Node(screen, "diffculty_component_medium"));
+        Assert.Contains("level_component_easy", GameSession.Node(screen, "diffculty_component_easy"));
+        Assert.DoesNotContain("level_component", GameSession.Node(screen, "diffculty_component_medium"));
 
         game.Do("click level_component_easy#2", "wait 1.5", "click Button_menu", "wait 0.3");
         Assert.Contains("Text_level \"2\"", game.Show());
@@ -253,8 +241,8 @@ public class PipeToolsTests
         game.Do("click Button_back", "wait 1.5");
         string screen = game.Show();
         Assert.Contains("MagicSdk.failLevel(level_51)", game.NewLog());
-        Assert.Contains("level_component_medium", Node(screen, "diffculty_component_medium"));
-        Assert.DoesNotContain("level_component", Node(screen, "diffculty_component_easy"));
+        Assert.Contains("level_component_medium", GameSession.Node(screen, "diffculty_component_medium"));
+        Assert.DoesNotContain("level_component", GameSession.Node(screen, "diffculty_component_easy"));
 
         game.Do("click level_component_medium#1", "wait 1.5", "click Button_home", "wait 1.5");
         screen = game.Show();

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.IO;
 using FenvaNix;
 using UnityEngine;
@@ -20,28 +21,18 @@ public class RatingTests
         return path;
     }
 
-    /// <summary>
-    /// Menu, Easy, level 1 (the guide level 10001): the guided pipes pressed in turn. Returns the log.
-    /// </summary>
     static string PlayAndPassLevelOne(GameSession game)
     {
-        game.Do("wait 1", "click Button_play", "wait 1", "click diffculty_component_easy", "wait 1",
-            "click level_component_easy", "wait 2",
-            "click pipe_item_1_0", "wait 1", "click pipe_item_2_0", "wait 1", "click pipe_item_2_1", "wait 2");
+        game.PassGuideLevel();
+        game.Do("wait 1");
         return game.NewLog();
     }
 
-    /// <summary>
-    /// "Next" from the balance panel, then level 10002's path turned into place (a press turns a pipe by -90).
-    /// </summary>
     static string PlayAndPassLevelTwo(GameSession game)
     {
         game.Do("click Button_next", "wait 2");
-        foreach (string item in new[] { "1_0", "1_0", "1_0", "1_1", "1_2", "1_2", "1_2", "2_2", "3_2", "3_2", "3_2" })
-        {
-            game.Do("click pipe_item_" + item, "wait 0.6");
-        }
-        game.Do("wait 1");
+        game.SolveEasyLevel2();
+        game.Do("wait 0.5");
         return game.NewLog();
     }
 
@@ -247,12 +238,8 @@ public class RatingTests
     {
         foreach (int[] line in lines)
         {
-            game.Do("over " + line[0] / 4 + "-" + line[0] % 4, "down");
-            for (int i = 1; i < line.Length; i++)
-            {
-                game.Do("over " + line[i] / 4 + "-" + line[i] % 4);
-            }
-            game.Do("up", "wait 0.3");
+            game.DrawLine(line.Select(i => i / 4 + "-" + i % 4).ToArray());
+            game.Do("wait 0.3");
         }
         game.Do("wait 1");
     }
