@@ -67,13 +67,11 @@ public class WSceneLoader
 {
     protected object[] _args;
     protected WScene _scene;
-    protected int _sceneId;
 
     public virtual bool Enter(params object[] args)
     {
         _args = args;
         _scene = args != null && args.Length > 0 ? args[0] as WScene : null;
-        _sceneId = args != null && args.Length > 1 ? (int)args[1] : 0;
         return _scene != null;
     }
 
