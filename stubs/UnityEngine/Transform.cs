@@ -1,13 +1,12 @@
 // Stand-in for Unity's UnityEngine.Transform (engine not available here).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     /// Position is the sum of the local positions up the parents; parents' rotation and scale are
     /// not applied to positions.
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform m_Parent;
         internal readonly List<Transform> m_Children = new List<Transform>();
@@ -42,11 +41,6 @@ namespace UnityEngine
             if (index < 0 || index >= m_Children.Count)
                 throw new UnityException("Transform child out of bounds");
             return m_Children[index];
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return m_Children.ToArray().GetEnumerator();
         }
 
         public Vector3 localPosition
