@@ -43,6 +43,17 @@ namespace FenvaNix {
             }
             return false;
         }
+        /// <summary>
+        /// The next difficulty after ediff that the level sheet holds, or Easy after the last of them.
+        /// </summary>
+        static EDifficulty NextDifficulty(EDifficulty ediff) {
+            for (EDifficulty next = ediff + 1; next <= EDifficulty.Expert; next++) {
+                if (diff2levelDataListDict.ContainsKey(next)) {
+                    return next;
+                }
+            }
+            return EDifficulty.Easy;
+        }
         private PipeGamingCamera _gamingCamera;		
         public PipeGamingCamera gamingCamera { get { return _gamingCamera; } }
         private int _curLevel = 1;
@@ -179,15 +190,14 @@ namespace FenvaNix {
                 _pipeCellMgr.ClearMap();
 
                 CurLevel = CurLevel + 1;
-                // Each difficulty is assumed to hold exactly 50 levels; past 50 the game wraps to
-                // level 1 of the next difficulty.
-                if (CurLevel > 50) {
+                // Past the last level the sheet holds for this difficulty, the game goes to level 1
+                // of the next difficulty that the sheet holds.
+                if (CurLevel > diff2levelDataListDict[_curDifficulty].Count) {
                     Debug.Log("该难度没有下一关 进入下一难度");
                     CurLevel = 1;
-                    _curDifficulty = (EDifficulty)((int)_curDifficulty + 1);
-                    // Difficulty values above 5 wrap back to Easy, so 5 is treated as the highest
-                    // difficulty.
-                    if ((int)_curDifficulty > 5) {
+                    _curDifficulty = NextDifficulty(_curDifficulty);
+                    // After the last difficulty that the sheet holds comes Easy again.
+                    if (_curDifficulty == EDifficulty.Easy) {
                         Debug.Log("已经全部通关,没有下一关了返回第一关");
                         _curDifficulty = EDifficulty.Easy;
                     }
@@ -359,23 +369,15 @@ namespace FenvaNix {
             EDifficulty diff = CurDifficulty;
             int level = CurLevel;
 
-            // Expert level 50 is treated as the last level overall and wraps to Easy level 1.
-            if ((CurDifficulty == EDifficulty.Expert) && (CurLevel.Equals(50))) {
+            // A difficulty's last level is the last one the sheet holds for it; after the last
+            // difficulty that the sheet holds comes Easy level 1.
+            if (CurLevel >= diff2levelDataListDict[CurDifficulty].Count) {
                 ///如果是最后一关,则进入第一关
-
-                diff = EDifficulty.Easy;
+                diff = NextDifficulty(CurDifficulty);
                 level = 1;
             }
             else {
-                if (CurLevel.Equals(50)) {
-                    // Relies on the next enum value after CurDifficulty existing; this branch
-                    // applies the same 50-level limit as SelectNextLevelWithAnimation.
-                    diff = (CurDifficulty + 1);
-                    level = 1;
-                }
-                else {
-                    level = level + 1;
-                }
+                level = level + 1;
             }
 
             LoadingStateArgs args = new LoadingStateArgs(WEntry.instance.GetLogic<PipeGamingSceneLoader>(),

@@ -23,6 +23,7 @@ namespace FenvaNix
             AddLogic<RateThanksPanel>();
             AddLogic<PipeGamingPanel>();
             AddLogic<PipeGuidePanel>();
+            AddLogic<PipeSuccessPanel>();
             AddLogic<LineGamingPanel>();
             AddLogic<LineGuidePanel>();
             AddLogic<FloatMsgPanel>();

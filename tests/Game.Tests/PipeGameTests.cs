@@ -164,4 +164,43 @@ public class PipeGameTests
         Assert.Contains("\"Medium\"", GameSession.Node(screen, "balance_panel"));
         Assert.Contains("MagicSdk.finishLevel(level_51)", game.NewLog());
     }
+    [Fact]
+    public void Next_AfterTheLastLevelOfADifficultyInTheSheet_OpensTheNextDifficulty()
+    {
+        using var game = new GameSession();
+        game.PassGuideLevel();
+        game.Do("click Button_next", "wait 2");
+        game.SolveEasyLevel2();
+        game.Do("click Button_next", "wait 2");
+        foreach (string cell in new[] { "1_0", "1_0", "1_1", "1_2", "2_2", "3_2", "3_2", "3_2", "1_3", "1_3" })
+        {
+            Press(game, cell);
+        }
+        game.NewLog();
+        game.Do("wait 0.5", "click Button_next", "wait 2"); // Easy 3 is the sheet's last Easy level
+        string screen = game.Show();
+        Assert.Contains("\"Medium\"", Line(screen, "Text_title"));
+        Assert.Contains("\"1\"", Line(screen, "Text_level"));
+        Assert.Contains(Red, Line(screen, "pipe_begin_0_1"));
+        Assert.DoesNotContain("Exception", game.NewLog());
+    }
+
+    [Fact]
+    public void SuccessPanelNext_BuildsTheNextLevelInTheSameScene()
+    {
+        using var game = new GameSession();
+        OpenTile(game, "medium", 1);
+        WEntry.instance.GetManager<FenvaNix.UIManager>().OpenPanel<FenvaNix.PipeSuccessPanel>();
+        game.Do("wait 0.5");
+        Assert.Contains("\"Supreme!\"", Line(game.Show(), "TitleText"));
+
+        game.NewLog();
+        game.Do("click ButtonNext", "wait 2");
+        string screen = game.Show();
+        Assert.Contains("\"2\"", Line(screen, "Text_level"));
+        Assert.Contains("pipe_begin_0_4", screen);
+        string log = game.NewLog();
+        Assert.Contains("成功进入关卡!!2level2", log);
+        Assert.DoesNotContain("startLevel", log); // no loading state, so no new start
+    }
 }
