@@ -797,8 +797,8 @@ namespace FenvaNix
 
         /// <summary>
         /// Completes at most one configured path, the first that is not yet full, by replaying its
-        /// cells through the normal drag logic. Level completion is checked only if a path was
-        /// finished.
+        /// cells through the normal drag logic. The level is then checked on the next release
+        /// frame, as after a drawn line.
         /// </summary>
         public void Hint()
         {
@@ -833,10 +833,6 @@ namespace FenvaNix
                     {
                         break;
                     }
-                }
-                if (success && CheckSuccess())
-                {
-                    OnLevelPass();
                 }
             }
         }

@@ -172,6 +172,18 @@ public class LineGameTests
     }
 
     [Fact]
+    public void Prompt_ThatFinishesTheLevel_PassesItOnce()
+    {
+        using var game = Enter("medium");
+        foreach (string[] line in new[] { A, B, C, D }) game.DrawLine(line);
+        game.Do("click Button_ad", "click Button_prompt", "wait 0.5");
+        Assert.NotEqual("", LineColor(game.Show(), "4-2"));
+        string log = game.NewLog();
+        Assert.Single(Regex.Matches(log, "关卡通过"));
+        Assert.Single(Regex.Matches(log, @"MagicSdk\.finishLevel\(level_51\)"));
+    }
+
+    [Fact]
     public void MenuRestart_ClearsTheLines_AndHomeGoesToTheMainScreen()
     {
         using var game = Enter("medium");
