@@ -17,8 +17,8 @@ namespace FenvaNix
         public ColorFillEntity(int _entity_id)
                : base(WEntry.instance.GetLogic<WEntityPool>(), false, null)
         {
-            LoadGameObject("bundle_resources/assets/wmodels/colorfill/cfpanel_item.prefab.bundle",false);
             entity_id = _entity_id;
+            LoadGameObject("bundle_resources/assets/wmodels/colorfill/cfpanel_item.prefab.bundle",false);
         }
 
         protected override void InitGameObject()

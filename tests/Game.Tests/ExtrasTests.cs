@@ -33,19 +33,35 @@ public class ExtrasTests
         Transform[] pieces = CanvasNode("cfpanel_main/GameObject_UI/Panel_Items").GetComponentsInChildren<PolygonCollider2D>()
             .Select(c => c.transform).ToArray();
         Assert.Equal(new float[] { -100, 0, 100 }, pieces.Select(p => p.localPosition.x));
-        // Row 1000102: five points, scaled by 100/10*2; the rect is their box from 0; (5-3)*3 indices.
+        // Row 1000102: a closed outline of five points, scaled by 100/10*2; the rect is their box
+        // from 0; the fan of (6-1-2) triangles covers the whole pentagon.
         Transform pentagon = pieces[1];
-        Assert.Equal(new[] { new Vector2(-20, -20), new Vector2(20, -20), new Vector2(40, 0), new Vector2(20, 20), new Vector2(-20, 20) },
+        Assert.Equal(new[] { new Vector2(-20, -20), new Vector2(20, -20), new Vector2(40, 0), new Vector2(20, 20), new Vector2(-20, 20), new Vector2(-20, -20) },
             pentagon.GetComponent<PolygonCollider2D>().points);
         Assert.Equal(new Vector2(40, 20), ((RectTransform)pentagon).sizeDelta);
-        Assert.Equal(new[] { 0, 1, 2, 0, 2, 3 }, pentagon.GetComponent<MeshFilter>().mesh.triangles);
-        Assert.Equal(5, pentagon.GetComponent<MeshFilter>().mesh.vertices.Length);
+        Assert.Equal(new[] { 0, 1, 2, 0, 2, 3, 0, 3, 4 }, pentagon.GetComponent<MeshFilter>().mesh.triangles);
+        Assert.Equal(6, pentagon.GetComponent<MeshFilter>().mesh.vertices.Length);
 
         game.NewLog();
         game.Do("drag colorfill/cfpanel_item#2 30 -20", "wait 0.1");
         Assert.Contains("ImagePlus:IsRaycastLocationValid() ---true", game.NewLog());
         Assert.Equal(new Vector3(30, -20, 0), pentagon.localPosition);
         Assert.Equal(-100, pieces[0].localPosition.x);
+    }
+
+    [Fact]
+    public void ColorFillEntity_BuildsItsChildMeshFromItsRow()
+    {
+        using var game = new GameSession();
+        game.Do("wait 1");
+        game.NewLog();
+        var entity = new ColorFillEntity(1000102);
+        entity.DoUpdate();
+        Mesh mesh = entity.loadGameobject.GetComponentInChildren<MeshFilter>().mesh;
+        Assert.Equal(new[] { new Vector3(-1, -1, 0), new Vector3(1, -1, 0), new Vector3(2, 0, 0), new Vector3(1, 1, 0), new Vector3(-1, 1, 0), new Vector3(-1, -1, 0) },
+            mesh.vertices);
+        Assert.Equal(new[] { 0, 1, 2, 0, 2, 3, 0, 3, 4 }, mesh.triangles);
+        Assert.Equal("", game.NewLog());
     }
 
     [Fact]
