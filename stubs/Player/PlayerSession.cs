@@ -1,9 +1,11 @@
 // The stand-in for the Unity player: starts the game as the launch scene would and runs its frames from commands.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Text;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -12,7 +14,8 @@ using UnityEngine.UI;
 /// <summary>
 /// One run of the game driven by text commands, one a line:
 /// wait SECONDS, click NAME, down, up, over NAME, drag NAME DX DY, key K, show, quit.
-/// Every command but wait, show and quit is followed by one frame; frames are 1/30 s.
+/// Every command but wait, show and quit is followed by one frame; frames are 1/30 s, and each
+/// takes that long on the clock, as in Unity's player.
 /// NAME is the name of an active scene object, or name#n for the n-th active one of that name
 /// in tree order (1-based).
 /// </summary>
@@ -153,7 +156,10 @@ public class PlayerSession
 
     private static void Step()
     {
+        long start = Stopwatch.GetTimestamp();
         Engine.Step(FrameTime);
+        TimeSpan left = TimeSpan.FromSeconds(FrameTime) - Stopwatch.GetElapsedTime(start);
+        if (left > TimeSpan.Zero) Thread.Sleep(left);
     }
 
     private static string NoObject(string name)

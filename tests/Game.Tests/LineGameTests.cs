@@ -118,6 +118,23 @@ public class LineGameTests
     }
 
     [Fact]
+    public void PassingEasyOne_OpensTheTileOfLevelTwo()
+    {
+        using var game = Enter("easy");
+        foreach (string row in new[] { "0", "1", "2" })
+        {
+            game.DrawLine(new[] { row + "-0", row + "-1", row + "-2" });
+            game.Do("wait 0.5"); // the player's frames take their time on the clock
+        }
+        Assert.Matches("关卡通过,耗时 [1-9]", game.NewLog());
+        game.Do("click Button_close", "wait 0.5", "click Button_back", "wait 1");
+        string easy = GameSession.Node(game.Show(), "diffculty_component_easy");
+        string tile = Regex.Split(easy, "(?=\\n\\s*level_component_easy)")[2];
+        Assert.Contains("Text_lable_open \"2\"", tile);
+        Assert.Contains("NEW", tile);
+    }
+
+    [Fact]
     public void CrossingAnotherLine_CutsIt_BackingOffRestoresIt_ReleaseKeepsTheCut()
     {
         using var game = Enter("medium");
