@@ -199,7 +199,6 @@ namespace FenvaNix {
                     // After the last difficulty that the sheet holds comes Easy again.
                     if (_curDifficulty == EDifficulty.Easy) {
                         Debug.Log("已经全部通关,没有下一关了返回第一关");
-                        _curDifficulty = EDifficulty.Easy;
                     }
 
                 }
