@@ -329,8 +329,8 @@ namespace FenvaNix
                 }
                 // The && binds tighter than ||, so each side shows when either neighbour lies in
                 // that direction.
-                _leftRender.enabled = _preCell != null && _preCell.column > column || _nextCell != null && _nextCell.column > column;
-                _rightRender.enabled = _preCell != null && _preCell.column < column || _nextCell != null && _nextCell.column < column;
+                _leftRender.enabled = _preCell != null && _preCell.column < column || _nextCell != null && _nextCell.column < column;
+                _rightRender.enabled = _preCell != null && _preCell.column > column || _nextCell != null && _nextCell.column > column;
                 _topRender.enabled = _preCell != null && _preCell.row > row || _nextCell != null && _nextCell.row > row;
                 _downRender.enabled = _preCell != null && _preCell.row < row || _nextCell != null && _nextCell.row < row;
                 // This local shadows the property. The colour always comes from the chain's root,

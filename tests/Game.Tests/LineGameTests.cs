@@ -74,6 +74,10 @@ public class LineGameTests
         game.DrawLine(new[] { "0-0", "0-1" }, release: false);
         s = game.Show();
         Assert.Equal(EndColor(s, "0-0"), LineColor(s, "0-1"));
+        // the link lights the sides that face each other: 0-0's right and 0-1's left
+        Assert.Contains("right sprite=side", Cell(s, "0-0"));
+        Assert.DoesNotContain("left sprite=side", Cell(s, "0-0"));
+        Assert.Contains("left sprite=side", Cell(s, "0-1"));
         Assert.DoesNotContain("Image_finger sprite", s);
         Assert.DoesNotContain("light sprite", Cell(s, "0-1"));
         game.Do("up");
