@@ -142,8 +142,8 @@ namespace FenvaNix
                     // This centres the grid on the origin. For example, with a cell width of 1 and
                     // 4 columns, the offset is -2 + 0.5 = -1.5, so the columns sit at -1.5, -0.5,
                     // 0.5 and 1.5.
-                    offset.x = -gamingScene.currentLevelRowData.width2height.x * gamingScene.currentLevelRowData.row2column.x / 2 + gamingScene.currentLevelRowData.width2height.x / 2;
-                    offset.y = -gamingScene.currentLevelRowData.width2height.y * gamingScene.currentLevelRowData.row2column.y / 2 + gamingScene.currentLevelRowData.width2height.y / 2;
+                    offset.x = -gamingScene.currentLevelRowData.width2height.x * gamingScene.currentLevelRowData.row2column.y / 2 + gamingScene.currentLevelRowData.width2height.x / 2;
+                    offset.y = -gamingScene.currentLevelRowData.width2height.y * gamingScene.currentLevelRowData.row2column.x / 2 + gamingScene.currentLevelRowData.width2height.y / 2;
                     transform.position = new Vector3(
                         offset.x + gamingScene.currentLevelRowData.width2height.x * column, 
                         offset.y + gamingScene.currentLevelRowData.width2height.y * row, 

@@ -28,7 +28,7 @@ namespace FenvaNix
                 _currentLevelData = data;
                 // Fits the level's width: 5 columns × 2 wide at aspect 0.5 gives ortho size
                 // 10/0.5/2 = 10.
-                camera.DOOrthoSize(_currentLevelData.row2column.x*_currentLevelData.width2height.x/((float)Screen.width/Screen.height)/2,0.5f).SetEase(Ease.OutBounce);
+                camera.DOOrthoSize(_currentLevelData.row2column.y*_currentLevelData.width2height.x/((float)Screen.width/Screen.height)/2,0.5f).SetEase(Ease.OutBounce);
             }
         }
 

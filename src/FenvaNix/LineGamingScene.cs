@@ -758,14 +758,14 @@ namespace FenvaNix
         }
 
         /// <summary>
-        /// The flat index is read as row-major, divided by the row count. For example, with 5 rows
-        /// index 7 gives (1, 2). This matches row-major order only on square grids.
+        /// The flat index is read as row-major, divided by the column count. For example, with 5
+        /// columns index 7 gives (1, 2).
         /// </summary>
         public LineCell GetCell(int index)
         {
             if (_allMapCellArray != null)
             {
-                int rowColumn = _allMapCellArray.GetLength(0);
+                int rowColumn = _allMapCellArray.GetLength(1);
                 return GetCell(Mathf.FloorToInt(index / rowColumn), index % rowColumn);
             }
             return null;

@@ -248,6 +248,26 @@ public class LineGameTests
     }
 
     [Fact]
+    public void ALevelOfTwoRowsAndThreeColumns_PutsItsEndsInTheirCells_CentredAndFitted()
+    {
+        using var game = Enter("medium");
+        var row = new LineLevelRowData { key = 20099, difficulty = 2, index = 99, row2column = new UnityEngine.Vector2(2, 3), width2height = new UnityEngine.Vector2(1, 1) };
+        row.lines.Add(new BaseIntList { list = { 0, 1, 2 } });
+        row.lines.Add(new BaseIntList { list = { 3, 4, 5 } });
+        WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<LineLevelSheetData>().key2RowDataDict.Add(row.key, row);
+        LineGamingScene scene = WEntry.instance.GetLogic<LineGamingScene>();
+        scene.CreatePass(row.key);
+        game.Do("wait 1");
+        string s = game.Show();
+        Assert.Equal(6, Regex.Matches(s, @"^\d-\d$", RegexOptions.Multiline).Count);
+        Assert.NotEqual("", EndColor(s, "1-0"));
+        Assert.Equal(EndColor(s, "1-0"), EndColor(s, "1-2"));
+        Assert.NotEqual(EndColor(s, "0-0"), EndColor(s, "1-0"));
+        Assert.Equal(new UnityEngine.Vector3(-1, -0.5f, 0), PlayerSession.FindObject("0-0").transform.position);
+        Assert.Equal(3 / (720f / 1280f) / 2, scene.gamingCamera.camera.orthographicSize, 3);
+    }
+
+    [Fact]
     public void ALine_TakesNoDiagonalStep_NoOtherEnd_AndStopsAtItsOwnEnd()
     {
         using var game = Enter("medium");
