@@ -311,7 +311,9 @@ public class PipeCellMgr : ManagerBase
         foreach (PipeCellBase sonPipe in toRotPipe.GetSonList())
         {
             // Only the last child's tween is kept in _rotateTween. Every child refreshes the links
-            // when its tween completes.
+            // when its tween completes. A turn still running on the child is completed first, so
+            // the new relative turn starts from where that one ends.
+            sonPipe.gameObject.transform.DOKill(true);
             _rotateTween = sonPipe.gameObject.transform.DOLocalRotate(new Vector3(0, 0, angle), 0.5f, RotateMode.Fast).SetRelative(true).
                 OnComplete(RefreshLinkState);
         }
@@ -408,7 +410,6 @@ public class PipeCellMgr : ManagerBase
     /// </summary>
     private void ClearData()
     {
-        // _sumPipeList and _collider_Pipe_Dic are not cleared here.
         foreach (PipeCellBase pipeCell in _sumPipeList)
         {
             if (!pipeCell.isDestroyed)
@@ -418,6 +419,8 @@ public class PipeCellMgr : ManagerBase
         {
             pipeItem.DoDestroy();
         }
+        _sumPipeList.Clear();
+        _collider_Pipe_Dic.Clear();
         _beginPipeList.Clear();
         _endPipeList.Clear();
         _normalPipeList.Clear();

@@ -283,6 +283,8 @@ namespace FenvaNix {
             foreach (ManagerBase mgr in _mgrList) {
                 mgr.DoClean();
             }
+            // The next Enter adds its own manager.
+            _mgrList.Clear();
             _startTime = 0;
 
             base.DoClean();

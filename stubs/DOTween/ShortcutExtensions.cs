@@ -46,6 +46,13 @@ namespace DG.Tweening
             return DOTweenComponent.Play(new PathTweener(target, path, duration));
         }
 
+        /// <summary>Kills the running tweens of this target, each first completed when complete is
+        /// true (see Tween.Kill); returns how many.</summary>
+        public static int DOKill(this Component target, bool complete = false)
+        {
+            return DOTweenComponent.Kill(target, complete);
+        }
+
         public static Tweener DOOrthoSize(this Camera target, float endValue, float duration)
         {
             return DOTweenComponent.Play(new ValueTweener(target,

@@ -117,6 +117,23 @@ public sealed class GameSession : IDisposable
     }
 
     /// <summary>
+    /// A private field of the game's object.
+    /// </summary>
+    public static object Field(object owner, string name)
+    {
+        return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+    }
+
+    /// <summary>
+    /// How many entries a private field of the game holds: a collection's count, or an event's handlers.
+    /// </summary>
+    public static int Held(object owner, string name)
+    {
+        object value = Field(owner, name);
+        return value is Delegate handlers ? handlers.GetInvocationList().Length : ((System.Collections.ICollection)value).Count;
+    }
+
+    /// <summary>
     /// What the game logged since the last call.
     /// </summary>
     public string NewLog()

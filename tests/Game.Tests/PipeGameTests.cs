@@ -199,6 +199,10 @@ public class PipeGameTests
         string screen = game.Show();
         Assert.Contains("\"2\"", Line(screen, "Text_level"));
         Assert.Contains("pipe_begin_0_4", screen);
+        // Medium 2's pipes alone: Medium 1's were let go with its map.
+        object cells = GameSession.Field(WEntry.instance.GetLogic<FenvaNix.PipeGamingScene>(), "_pipeCellMgr");
+        Assert.Equal(25, GameSession.Held(cells, "_sumPipeList"));
+        Assert.Equal(25, GameSession.Held(cells, "_collider_Pipe_Dic"));
         string log = game.NewLog();
         Assert.Contains("成功进入关卡!!2level2", log);
         Assert.DoesNotContain("startLevel", log); // no loading state, so no new start

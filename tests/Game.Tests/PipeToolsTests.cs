@@ -203,6 +203,18 @@ public class PipeToolsTests
         Assert.Contains("MagicSdk.onEvent(use_restart, level_2)", log);
         Assert.Contains("MagicSdk.startLevel(level_2)", log);
         Assert.Equal(screen, game.Show());
+        Assert.Equal(1, GameSession.Held(WEntry.instance.GetLogic<PipeGamingScene>(), "_mgrList"));
+    }
+
+    [Fact]
+    public void ResetAfterTurningOnePipeTwiceBringsTheBoardBack()
+    {
+        using var game = OpenLevel2();
+        var start = Angles();
+        game.Do("click pipe_item_1_1", "wait 0.6", "click pipe_item_1_1", "wait 0.6");
+        WEntry.instance.GetLogic<PipeGamingScene>().OnResetLevel();
+        game.Do("wait 1");
+        Assert.Equal(start, Angles());
     }
 
     [Fact]

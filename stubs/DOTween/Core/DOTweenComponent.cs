@@ -29,6 +29,23 @@ namespace DG.Tweening.Core
             return tween;
         }
 
+        /// <summary>Kills the live tweens whose target is target; returns how many.</summary>
+        internal static int Kill(Object target, bool complete)
+        {
+            int count = 0;
+            if (_instance == null)
+                return count;
+            foreach (Tween tween in _instance._tweens.ToArray())
+            {
+                if (tween.IsAlive && ReferenceEquals(tween.target, target))
+                {
+                    tween.Kill(complete);
+                    count++;
+                }
+            }
+            return count;
+        }
+
         private void Update()
         {
             float dt = Time.deltaTime;
