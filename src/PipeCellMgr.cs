@@ -150,9 +150,9 @@ public class PipeCellMgr : ManagerBase
 
         for (int i = 0; i < pipeItems.Count; i++)
         {
-            // Random.Range(int, int) excludes its upper bound, so Range(0, 0) returns 0 for the
-            // first item.
-            pipeItemList.Insert(Random.Range(0, i), pipeItems[i]);
+            // Random.Range(int, int) excludes its upper bound, so Range(0, i + 1) may also put the
+            // item at the end.
+            pipeItemList.Insert(Random.Range(0, i + 1), pipeItems[i]);
         }
 
         return pipeItemList;
@@ -221,13 +221,12 @@ public class PipeCellMgr : ManagerBase
                     //有 具体值
                     foreach (Pipe_mapRowData rowData in b[colIndex, rowIndex].PipDataList)
                     {
-                        // Pipe_mapRowData may be a reference type. If so, these edits change the
-                        // original entry, and adding rowData adds that same object.
-                        Pipe_mapRowData newRowData = rowData;
+                        // A copy of the entry is turned, so the sheet's own row is left as it is.
+                        Pipe_mapRowData newRowData = new Pipe_mapRowData { key = rowData.key, level = rowData.level, rotZ = rowData.rotZ, rotTip = rowData.rotTip, color = rowData.color, type = rowData.type };
                         newRowData.pos = new Vector2(colIndex, rowIndex);
                         newRowData.rotZ -= 90;
                         newRowData.rotTip -= 90;
-                        rotDataAfter.Add(rowData);
+                        rotDataAfter.Add(newRowData);
                     }
                 }
             }
