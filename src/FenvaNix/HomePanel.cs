@@ -77,15 +77,30 @@ namespace FenvaNix
 
             WEventTriggerListener.Get(_play_buton.gameObject).onClick += OnClickBtn;
 
-            // These lambdas are anonymous and cannot be unsubscribed, so each DoStart adds another
-            // set of handlers to the singleton.
-            Singleton<PlayerInfoData>.Instance.onCoinChange += (int value) => { _coin_text.text = value.ToString(); };
+            // The handlers are removed again in DoClean, before the scene change destroys this
+            // instance; the next DoStart adds them anew.
+            Singleton<PlayerInfoData>.Instance.onCoinChange += OnCoinChange;
 
-            Singleton<PlayerInfoData>.Instance.onLevelChange += (int value) => { UpdatePlayerLevelInfo(); };
-            Singleton<PlayerInfoData>.Instance.onExpChange += (int value) => { UpdatePlayerLevelInfo(); };
+            Singleton<PlayerInfoData>.Instance.onLevelChange += OnPlayerLevelChange;
+            Singleton<PlayerInfoData>.Instance.onExpChange += OnPlayerLevelChange;
             // Any level-completion change recomputes all counts for the current game type.
-            Singleton<PlayerInfoData>.Instance.onLevelInfoChange += (EGameType arg1, EDifficulty arg2, int arg3, float arg4) => { UpdateGameLevelInfo(); };
+            Singleton<PlayerInfoData>.Instance.onLevelInfoChange += OnLevelInfoChange;
         }
+
+        public override void DoClean()
+        {
+            Singleton<PlayerInfoData>.Instance.onCoinChange -= OnCoinChange;
+            Singleton<PlayerInfoData>.Instance.onLevelChange -= OnPlayerLevelChange;
+            Singleton<PlayerInfoData>.Instance.onExpChange -= OnPlayerLevelChange;
+            Singleton<PlayerInfoData>.Instance.onLevelInfoChange -= OnLevelInfoChange;
+            base.DoClean();
+        }
+
+        void OnCoinChange(int value) { _coin_text.text = value.ToString(); }
+
+        void OnPlayerLevelChange(int value) { UpdatePlayerLevelInfo(); }
+
+        void OnLevelInfoChange(EGameType arg1, EDifficulty arg2, int arg3, float arg4) { UpdateGameLevelInfo(); }
 
        
         public override void Open(bool direct = false, params object[] args)

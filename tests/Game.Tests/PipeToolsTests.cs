@@ -239,6 +239,8 @@ public class PipeToolsTests
         Assert.Contains("Text_play \"Play\"", screen);
         Assert.DoesNotContain("pipe_gaming_panel", screen);
         Assert.DoesNotContain("option_panel", screen);
+        // The home panel made anew after the game listens to the player's data once, the old one not at all.
+        Assert.Equal(1, GameSession.Held(Singleton<PlayerInfoData>.Instance, "onCoinChange"));
     }
 
     [Fact]
