@@ -160,6 +160,11 @@ namespace FenvaNix {
 
         private bool _isExpand;
 
+        /// <summary>
+        /// The height a group folds to.
+        /// </summary>
+        public const float FoldedHeight = 172;
+
         private Tweener _openTweener;
 
         private Tweener _closeTweener;
@@ -200,7 +205,7 @@ namespace FenvaNix {
             if (_closeTweener == null) {
                 RectTransform container = gameObject.transform as RectTransform;
                 // Folding takes 1 second against 0.4 seconds for expanding.
-                _closeTweener = container.DOSizeDelta(new Vector2(container.sizeDelta.x, 172), 1f);
+                _closeTweener = container.DOSizeDelta(new Vector2(container.sizeDelta.x, FoldedHeight), 1f);
                 _closeTweener.SetEase(Ease.OutBounce);
                 _closeTweener.OnUpdate(() => {
                     _verticalLayoutGroup.SetLayoutVertical();

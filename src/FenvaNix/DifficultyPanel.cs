@@ -172,13 +172,13 @@ namespace FenvaNix {
 
                 // 文件夹被点击的时候只会发生 合并 change 事件, 计算文件夹滚动大小偏移
                 float moveOffset = 8;
-                // Scroll target is 8 plus the current heights of the active groups above the
-                // clicked one. Two folded groups at 172 above give 8 + 344 = 352. A group above
-                // that is still shrinking adds its mid-tween height.
+                // Scroll target is 8 plus the folded heights of the active groups above the
+                // clicked one, since only the clicked group stays open. Two groups above give
+                // 8 + 344 = 352, one of them still folding from the click too.
                 for (int i = 0, len = btnGb.transform.GetSiblingIndex(); i < len; i++) {
                     RectTransform siblingContainer = btnGb.transform.parent.GetChild(i) as RectTransform;
                     if (siblingContainer.gameObject.activeSelf) {
-                        moveOffset += siblingContainer.sizeDelta.y;
+                        moveOffset += DifficultyComponent.FoldedHeight;
                     }
                 }
 

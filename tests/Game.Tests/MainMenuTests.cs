@@ -138,6 +138,8 @@ public class MainMenuTests
         using var game = OpenDifficultyList();
         game.Do("click diffculty_component_easy", "wait 1", "click diffculty_component_medium", "wait 1.5");
         string screen = game.Show();
+        // the list is scrolled to put Medium at the top: 8 and Easy's folded height
+        Assert.Equal(180, UnityEngine.GameObject.Find("Canvas").transform.Find("difficulty_panel/Scroll View/Viewport/Content").localPosition.y);
 
         Assert.DoesNotContain("level_component_easy", screen);
         Assert.Equal(PipeKeys(EDifficulty.Medium).Count, Count(screen, "level_component_medium (button)"));
