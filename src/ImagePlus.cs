@@ -26,14 +26,14 @@ public class ImagePlus : Image {
         Vector3 camPosition = eventCamera.transform.position;
         camPosition.z = this.transform.position.z;
 
-        // Reads Input.mousePosition and ignores the screenPoint argument. A hit on any 2D collider
-        // counts, not only this object's polygon.
+        // Reads Input.mousePosition and ignores the screenPoint argument. Only a hit on this
+        // object's own polygon counts.
         var holdingPos = new Vector3(Input.mousePosition.x, Input.mousePosition.y, camPosition.z);
         Vector3 worldPos = eventCamera.ScreenToWorldPoint(holdingPos);
         Vector3 cameraDir = eventCamera.transform.forward;
         RaycastHit2D _ray = Physics2D.Raycast(worldPos, cameraDir);
 
-        if (_ray) {
+        if (_ray && _ray.collider == polygonClollider2D) {
             isRaycastLocationValid = true;
             Debug.Log("ImagePlus:IsRaycastLocationValid() ---true ");
         }

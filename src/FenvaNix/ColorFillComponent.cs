@@ -88,7 +88,7 @@ namespace FenvaNix {
                 vertices[index] = new Vector3(x, y, 0);
                 index++;
             }
-            polygonCollider2D.pathCount = pointsList.Count;
+            polygonCollider2D.pathCount = 1;
             polygonCollider2D.points = points;
 
             // The rect is resized to the polygon's bounding box, which changes later reads of

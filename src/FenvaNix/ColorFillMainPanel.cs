@@ -13,6 +13,8 @@ namespace FenvaNix {
         private Transform Panel_Items;
 
         private List<ColorFillComponent> list_component = new List<ColorFillComponent>();
+
+        private GameObject shape_go;
         /// <summary>
         /// int.MinValue is passed as the second base argument.
         /// </summary>
@@ -42,7 +44,11 @@ namespace FenvaNix {
                 int cell_height = 10;
 
 
-                var go = new GameObject();
+                // The shape of an earlier Open is destroyed, so one stands at a time.
+                if (shape_go != null) {
+                    Object.Destroy(shape_go);
+                }
+                var go = shape_go = new GameObject();
                 go.transform.SetParent(Panel_Items);
                 go.AddComponent<MeshFilter>();
                 go.AddComponent<MeshRenderer>();
@@ -68,6 +74,14 @@ namespace FenvaNix {
             }
             #endregion
 
+            // The pieces of an earlier Open are destroyed, so each Open shows one set.
+            foreach (var item in list_component) {
+                if (!item.isDestroyed) {
+                    item.DoDestroy();
+                }
+            }
+            list_component.Clear();
+
             int count = 0;
             int config_id = 0;
             // The first pass counts the rows present among ids 1000101 to 1000110 so the second
@@ -86,15 +100,14 @@ namespace FenvaNix {
                 var rowData = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<ColorfillSheetData>().GetRowData(config_id);
                 if (rowData != null) {
                     ColorFillComponent components = new ColorFillComponent(Panel_Items, config_id);
-                    // Pieces are spaced 100 apart and centred on count/2 using integer division.
-                    // For example, count 5 puts them at -200 through 200.
-                    components.rectTf.localPosition = new Vector3((i - (count / 2)) * 100, 0, 0);
+                    // Pieces are spaced 100 apart in the order they are made and centred on count/2
+                    // using integer division. For example, count 5 puts them at -200 through 200.
+                    components.rectTf.localPosition = new Vector3((list_component.Count - (count / 2)) * 100, 0, 0);
                     list_component.Add(components);
                 }
                 else {
-                    // Stops at the first missing id, so pieces after a gap are not created even
-                    // though the count above included them.
-                    break;
+                    // A missing id is skipped; the pieces after it are still made, as counted above.
+                    continue;
                 }
             }
         }
@@ -119,8 +132,8 @@ namespace FenvaNix {
 
         public override void DoDestroy() {
             base.DoDestroy();
-            // Components are destroyed only here; DoClean leaves list_component untouched, and
-            // nothing shown removes entries from it.
+            // Components are destroyed here and at the next Open; DoClean leaves list_component
+            // untouched.
             foreach (var item in list_component) {
                 if (!item.isDestroyed) {
                     item.DoDestroy();

@@ -47,6 +47,18 @@ public class ExtrasTests
         Assert.Contains("ImagePlus:IsRaycastLocationValid() ---true", game.NewLog());
         Assert.Equal(new Vector3(30, -20, 0), pentagon.localPosition);
         Assert.Equal(-100, pieces[0].localPosition.x);
+
+        // A piece takes the pointer only over its own polygon, not over another piece's.
+        game.Do("over colorfill/cfpanel_item#3");
+        Camera uiCamera = UnityEngine.EventSystems.EventSystem.EventCamera(pieces[0].gameObject);
+        Assert.False(pieces[0].GetComponent<ImagePlus>().IsRaycastLocationValid(Vector2.zero, uiCamera));
+        Assert.True(pieces[2].GetComponent<ImagePlus>().IsRaycastLocationValid(Vector2.zero, uiCamera));
+
+        // Opened again, the panel shows one set of pieces.
+        WEntry.instance.GetManager<UIManager>().ClosePanel<ColorFillMainPanel>();
+        WEntry.instance.GetManager<UIManager>().OpenPanel<ColorFillMainPanel>();
+        game.Do("wait 0.1");
+        Assert.Equal(3, CanvasNode("cfpanel_main/GameObject_UI/Panel_Items").GetComponentsInChildren<PolygonCollider2D>().Length);
     }
 
     [Fact]
