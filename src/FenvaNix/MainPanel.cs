@@ -51,8 +51,9 @@ namespace FenvaNix
         public override void Open(bool direct = false, params object[] args)
         {
             base.Open(direct, args);
-            // Forces the home tab on and opens it directly, since NotifyToggleOn alone may not
-            // raise the change event.
+            // Forces the home tab on and opens it directly, since NotifyToggleOn only switches the
+            // other tabs off and may not raise the change event.
+            _homeToggle.isOn = true;
             _toggle_group.NotifyToggleOn(_homeToggle);
             OnToggleSelect(_homeToggle);
         }

@@ -132,9 +132,9 @@ namespace FenvaNix
 
         public static string FormationTimes(float second)
         {
-            int minute = Mathf.FloorToInt(second / 60.0f);
-            // Minutes are floored and seconds are rounded up, then taken mod 60. 125.2 gives
-            // "2:06".
+            int minute = Mathf.CeilToInt(second) / 60;
+            // Seconds are rounded up, then split into whole minutes and the seconds mod 60. 125.2
+            // gives "2:06", and 59.5 gives "1:00".
             second = Mathf.CeilToInt(second) % 60;
             if(second < 10.0f)
                 return minute + ":0" + second;
