@@ -6,7 +6,7 @@ using FenvaNix;
 using Xunit;
 
 /// <summary>
-/// Issue 7: the line game through the player, from the difficulty list for Line: the guide level,
+/// The line game through the player, from the difficulty list for Line: the guide level,
 /// drawing, cutting and restoring, the pass and Next, undo, hint, restart and the ways back.
 /// Easy 1 (10001) is 3x3 with the rows as lines; Medium 1 (20001) is 5x5 with lines
 /// A 0-0..0-4,1-4  B 1-0..4-0,4-1  C 1-1,1-2,1-3,2-3,2-4,3-4,4-4  D 2-1,2-2,3-2,3-1  E 3-3,4-3,4-2.
@@ -251,7 +251,7 @@ public class LineGameTests
     public void ALevelOfTwoRowsAndThreeColumns_PutsItsEndsInTheirCells_CentredAndFitted()
     {
         using var game = Enter("medium");
-        var row = new LineLevelRowData { key = 20099, difficulty = 2, index = 99, row2column = new UnityEngine.Vector2(2, 3), width2height = new UnityEngine.Vector2(1, 1) };
+        var row = new LineLevelRowData { key = 20099, difficulty = (int)EDifficulty.Medium, index = 99, row2column = new UnityEngine.Vector2(2, 3), width2height = new UnityEngine.Vector2(1, 1) };
         row.lines.Add(new BaseIntList { list = { 0, 1, 2 } });
         row.lines.Add(new BaseIntList { list = { 3, 4, 5 } });
         WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<LineLevelSheetData>().key2RowDataDict.Add(row.key, row);

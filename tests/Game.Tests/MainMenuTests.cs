@@ -6,7 +6,7 @@ using FenvaNix;
 using Xunit;
 
 /// <summary>
-/// Issue 4: the main menu's tabs, game stats, settings, the difficulty list and the level tiles.
+/// The main menu's tabs, game stats, settings, the difficulty list and the level tiles.
 /// </summary>
 public class MainMenuTests
 {

@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 6: the pipe game's tools on Easy level 2: undo, hint, video reward, the option menu,
+/// The pipe game's tools on Easy level 2: undo, hint, video reward, the option menu,
 /// back and home.
 /// </summary>
 public class PipeToolsTests

@@ -6,12 +6,12 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 8: the ad and rating rules read from the online params, the rate panel, its thanks panel
+/// The ad and rating rules read from the online params, the rate panel, its thanks panel
 /// and the feedback mail.
 /// </summary>
 public class RatingTests
 {
-    const string DoneWhenParams = "in_app_opts\t{rate_pop=2}{rate_pop_type=1}\n"
+    const string BannerInterstitialRateParams = "in_app_opts\t{rate_pop=2}{rate_pop_type=1}\n"
         + "in_app_ad_opts\t{banner_start=1}{ad_banner=1}{interstitial_start=1}{ad_interstitial=2}\n";
 
     static string ParamsFile(string text)
@@ -181,9 +181,9 @@ public class RatingTests
     }
 
     [Fact]
-    public void DoneWhen_BannerEachLevel_InterstitialEverySecondPlay_RateOnSecondPass_RatedKept()
+    public void BannerEachLevel_InterstitialEverySecondPlay_RateOnSecondPass_RatedKept()
     {
-        string file = ParamsFile(DoneWhenParams);
+        string file = ParamsFile(BannerInterstitialRateParams);
         string dataPath;
         using (var game = new GameSession(null, file))
         {
