@@ -8,7 +8,7 @@ using UnityEngine.UI;
 public class ImagePlus : Image {
 
     private PolygonCollider2D _polygon;
-    private PolygonCollider2D polygonClollider2D {
+    private PolygonCollider2D polygonCollider2D {
         get {
             if (_polygon == null)
                 _polygon = GetComponent<PolygonCollider2D>() as PolygonCollider2D;
@@ -33,7 +33,7 @@ public class ImagePlus : Image {
         Vector3 cameraDir = eventCamera.transform.forward;
         RaycastHit2D _ray = Physics2D.Raycast(worldPos, cameraDir);
 
-        if (_ray && _ray.collider == polygonClollider2D) {
+        if (_ray && _ray.collider == polygonCollider2D) {
             isRaycastLocationValid = true;
             Debug.Log("ImagePlus:IsRaycastLocationValid() ---true ");
         }

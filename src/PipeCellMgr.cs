@@ -183,11 +183,11 @@ public class PipeCellMgr : ManagerBase
                         if (a[colIndex, rowIndex] == null)
                         {
                             a[colIndex, rowIndex] = new PipeDataInfo();
-                            a[colIndex, rowIndex].PipDataList.Add(rowData);
+                            a[colIndex, rowIndex].PipeDataList.Add(rowData);
                         }
                         else
                         {
-                            a[colIndex, rowIndex].PipDataList.Add(rowData);
+                            a[colIndex, rowIndex].PipeDataList.Add(rowData);
                         }
                         isNeedBreak = true;
                     }
@@ -219,7 +219,7 @@ public class PipeCellMgr : ManagerBase
                 if (b[colIndex, rowIndex] != null)
                 {
                     //有 具体值
-                    foreach (Pipe_mapRowData rowData in b[colIndex, rowIndex].PipDataList)
+                    foreach (Pipe_mapRowData rowData in b[colIndex, rowIndex].PipeDataList)
                     {
                         // A copy of the entry is turned, so the sheet's own row is left as it is.
                         Pipe_mapRowData newRowData = new Pipe_mapRowData { key = rowData.key, level = rowData.level, rotZ = rowData.rotZ, rotTip = rowData.rotTip, color = rowData.color, type = rowData.type };
@@ -501,6 +501,6 @@ public class PipeCellMgr : ManagerBase
 
     private class PipeDataInfo
     {
-        public List<Pipe_mapRowData> PipDataList = new List<Pipe_mapRowData>();
+        public List<Pipe_mapRowData> PipeDataList = new List<Pipe_mapRowData>();
     }
 }

@@ -257,7 +257,7 @@ public class PlayerInfoData : Singleton<PlayerInfoData>
     /// <summary>
     /// 得到某类型某难度的所有关卡数据
     /// </summary>
-    public List<LevelInfoData> GetEDifficulty(EGameType eGameType, EDifficulty eDiff)
+    public List<LevelInfoData> GetLevelInfoList(EGameType eGameType, EDifficulty eDiff)
     {
         // Returns the cached list itself, so changes to it alter cached data; absent keys give a
         // fresh empty list.

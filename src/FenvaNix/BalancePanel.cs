@@ -15,7 +15,7 @@ namespace FenvaNix
         Button _button_close;
         Button _button_next;
         Text _level_star_text;
-        Text _text_diffculty;
+        Text _text_difficulty;
         Text _text_level;
         Text _text_title;
         Text _button_next_text;
@@ -34,7 +34,7 @@ namespace FenvaNix
         {
             base.DoStart();
             _level_star_text = GetComponentInNode<Text>("level_star_text");
-            _text_diffculty = GetComponentInNode<Text>("Text_diffculty");
+            _text_difficulty = GetComponentInNode<Text>("Text_diffculty");
             _text_level = GetComponentInNode<Text>("Text_level");
             _text_title = GetComponentInNode<Text>("Text_title");
             _button_next_text = GetComponentInNode<Text>("Button_next_text");
@@ -56,7 +56,7 @@ namespace FenvaNix
             _level_star_text.text = level.ToString();
             // curMapLevel is shown as passed, e.g. 7 gives "Level-7".
             _text_level.text = "Level-" + curMapLevel.ToString();
-            _text_diffculty.text = curDifficulty.ToString();
+            _text_difficulty.text = curDifficulty.ToString();
             // Progress is measured against the requirement of the next player level: with exp 30
             // and reqExp 120 for level+1 the bar is at 0.25.
             PlayerLevelRowData levelRowData = MyTools.GetLevelRowData(level + 1);

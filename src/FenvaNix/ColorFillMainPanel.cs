@@ -99,11 +99,11 @@ namespace FenvaNix {
                 config_id = 1000101 + i;
                 var rowData = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<ColorfillSheetData>().GetRowData(config_id);
                 if (rowData != null) {
-                    ColorFillComponent components = new ColorFillComponent(Panel_Items, config_id);
+                    ColorFillComponent component = new ColorFillComponent(Panel_Items, config_id);
                     // Pieces are spaced 100 apart in the order they are made and centred on count/2
                     // using integer division. For example, count 5 puts them at -200 through 200.
-                    components.rectTf.localPosition = new Vector3((list_component.Count - (count / 2)) * 100, 0, 0);
-                    list_component.Add(components);
+                    component.rectTf.localPosition = new Vector3((list_component.Count - (count / 2)) * 100, 0, 0);
+                    list_component.Add(component);
                 }
                 else {
                     // A missing id is skipped; the pieces after it are still made, as counted above.

@@ -128,7 +128,7 @@ namespace FenvaNix {
 
             // Progress is the count the player data gives for this game type and difficulty, shown
             // as for example "-3/12-".
-            int passCount = Singleton<PlayerInfoData>.Instance.GetEDifficulty(eGameType, _eDifficulty).Count;
+            int passCount = Singleton<PlayerInfoData>.Instance.GetLevelInfoList(eGameType, _eDifficulty).Count;
             _progress_text.text = "-" + passCount + "/" + totalLevelCount + "-";
             // Exactly one badge is shown; the light one only when the pass count equals the level
             // count, so an empty difficulty (0/0) also shows the light badge.

@@ -13,7 +13,7 @@ namespace FenvaNix {
 
         private CanvasGroup _canvas_group;
 
-        private Text _content_tex;
+        private Text _content_text;
 
         private Transform _poolTf;
 
@@ -29,9 +29,9 @@ namespace FenvaNix {
                     });
                 }
 
-                _content_tex = GetComponentInNode<Text>("msg_info");
-                if (_content_tex != null) {
-                    _content_tex.text = _content;
+                _content_text = GetComponentInNode<Text>("msg_info");
+                if (_content_text != null) {
+                    _content_text.text = _content;
                 }
             }
 

@@ -11,9 +11,9 @@ namespace FenvaNix
     {
         private Dictionary<EAtlasType, WAtlas> _etype2Atlas = new Dictionary<EAtlasType, WAtlas>();
 
-        protected override void OnAssetLoadBack(string interim, Object asset)
+        protected override void OnAssetLoadBack(string path, Object asset)
         {
-            base.OnAssetLoadBack(interim, asset);
+            base.OnAssetLoadBack(path, asset);
 
             if (asset is GameObject)
             {
@@ -33,7 +33,7 @@ namespace FenvaNix
                 }
                 else
                 {
-                    Debug.LogError("图集 " + interim + " 加载完成，但是没有图集UGUIAtlas组件!");
+                    Debug.LogError("图集 " + path + " 加载完成，但是没有图集UGUIAtlas组件!");
                 }
             }
         }

@@ -65,7 +65,7 @@ namespace FenvaNix
 
             // Both handlers are removed again in DoClean; adding a coin listener here without
             // removing it there leaves the singleton holding this panel after cleanup.
-            Singleton<PlayerInfoData>.Instance.onCoinChange += RefreshPromotBtnState;
+            Singleton<PlayerInfoData>.Instance.onCoinChange += RefreshPromptBtnState;
             Singleton<PlayerInfoData>.Instance.onCoinChange += RefreshGold;
         }
 
@@ -74,7 +74,7 @@ namespace FenvaNix
             // Called on every Open so the bar reflects coin and video-count changes made while the
             // panel was closed.
             RefreshVideoBtnState();
-            RefreshPromotBtnState(Singleton<PlayerInfoData>.Instance.coin);
+            RefreshPromptBtnState(Singleton<PlayerInfoData>.Instance.coin);
             RefreshGold(Singleton<PlayerInfoData>.Instance.coin);
         }
 
@@ -98,7 +98,7 @@ namespace FenvaNix
 
         #region Clue
 
-        void RefreshPromotBtnState(int curCoin)
+        void RefreshPromptBtnState(int curCoin)
         {
             // 25 coins is the hint price, matching the deduction in LineGamingPanel and the label
             // set in UpdateLanguage; change all three together.
@@ -176,7 +176,7 @@ namespace FenvaNix
         {
             // Mirrors the subscriptions in DoStart; must run before base cleanup while the panel
             // still exists.
-            Singleton<PlayerInfoData>.Instance.onCoinChange -= RefreshPromotBtnState;
+            Singleton<PlayerInfoData>.Instance.onCoinChange -= RefreshPromptBtnState;
             Singleton<PlayerInfoData>.Instance.onCoinChange -= RefreshGold;
             base.DoClean();
         }

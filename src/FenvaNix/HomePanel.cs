@@ -25,10 +25,10 @@ namespace FenvaNix
         Text _pass_level_text;
         Text _pass_diff_text;
 
-        Button _ad_buton;
-        Button _play_buton;
+        Button _ad_button;
+        Button _play_button;
         Text _play_text;
-        Button _more_game_buton;
+        Button _more_game_button;
         Text _more_game_text;
 
         #endregion
@@ -69,13 +69,13 @@ namespace FenvaNix
             _pass_level_text = GetComponentInNode<Text>("Text_pass_level");
             _pass_diff_text = GetComponentInNode<Text>("Text_pass_diff");
 
-            _ad_buton = GetComponentInNode<Button>("Button_ad");
-            _play_buton = GetComponentInNode<Button>("Button_play");
+            _ad_button = GetComponentInNode<Button>("Button_ad");
+            _play_button = GetComponentInNode<Button>("Button_play");
             _play_text = GetComponentInNode<Text>("Text_play");
-            _more_game_buton = GetComponentInNode<Button>("Button_more_game");
+            _more_game_button = GetComponentInNode<Button>("Button_more_game");
             _more_game_text = GetComponentInNode<Text>("Text_more_game");
 
-            WEventTriggerListener.Get(_play_buton.gameObject).onClick += OnClickBtn;
+            WEventTriggerListener.Get(_play_button.gameObject).onClick += OnClickBtn;
 
             // The handlers are removed again in DoClean, before the scene change destroys this
             // instance; the next DoStart adds them anew.
@@ -184,15 +184,15 @@ namespace FenvaNix
             int finishedLevelCount = 0;
             //完整完成的难度
             int finishedDifficultyCount = 0;
-            List<LevelInfoData> _levelInfoDataList;
+            List<LevelInfoData> levelInfoDataList;
             foreach (var difficultyKey in difficultyKeyList)
             {
-                _levelInfoDataList = Singleton<PlayerInfoData>.Instance.GetEDifficulty(eGameType, difficultyKey);
+                levelInfoDataList = Singleton<PlayerInfoData>.Instance.GetLevelInfoList(eGameType, difficultyKey);
                 // Assumes each stored entry is one distinct finished level of that difficulty.
-                finishedLevelCount += _levelInfoDataList.Count;
+                finishedLevelCount += levelInfoDataList.Count;
                 // A difficulty counts as complete only when its finished count equals its level
                 // count exactly; with 20 levels, 19 finished does not count.
-                if (_levelInfoDataList.Count == difficultyLevelCount[difficultyKey])
+                if (levelInfoDataList.Count == difficultyLevelCount[difficultyKey])
                 {
                     finishedDifficultyCount++;
                 }
@@ -206,7 +206,7 @@ namespace FenvaNix
 
         void OnClickBtn(GameObject gb)
         {
-            if (gb == _play_buton.gameObject)
+            if (gb == _play_button.gameObject)
             {
                 WEntry.instance.GetManager<UIManager>().ClosePanel();
                 // The home panel closes itself only in the callback once the difficulty panel has

@@ -11,7 +11,7 @@ namespace FenvaNix
 		{
 			// Manifests load first because the shader and static-data steps read manifest bundle
 			// lists. The four weights sum to 1.0.
-			AddLoader(new WBatchLoader(0.1f, LoadAllMainfest, false));
+			AddLoader(new WBatchLoader(0.1f, LoadAllManifest, false));
 			AddLoader (new WBatchLoader(0.3f, LoadAllShader, false));
 			AddLoader (new WBatchLoader (0.4f, LoadAllStaticData, false));
 			AddLoader (new WBatchLoader (0.2f, LoadOthers, false));
@@ -20,7 +20,7 @@ namespace FenvaNix
             return false;
 		}
 
-		void LoadAllMainfest()
+		void LoadAllManifest()
 		{
 			WEntry.instance.GetLogic<WMainfestPool>().PreLoadAllManifest();
 		}
@@ -31,7 +31,7 @@ namespace FenvaNix
 		/// </summary>
 		void LoadAllShader()
 		{
-			string shaderExtention = ".shader" + WTools.BundleExtention;
+			string shaderExtension = ".shader" + WTools.BundleExtension;
 			List<EResourcesProject> projects = WTools.ToDynList(WEntry.instance.GetLogic<WMainfestPool> ().project2manifest.Keys);
 			for (int i = 0, length = projects.Count; i < length; i++)
 			{
@@ -46,7 +46,7 @@ namespace FenvaNix
 					for(int j =0, length2 = allBundleNames.Length; j < length2; j++)
 					{
 						string bundlePath = WTools.GetAssetPathPrefix(project) + "/" + allBundleNames[j];
-						if (allBundleNames [j].EndsWith (shaderExtention)) 
+						if (allBundleNames [j].EndsWith (shaderExtension)) 
 						{
 							WEntry.instance.GetLogic<WShaderPool>().GetObjectNoSync(bundlePath);
 						}
@@ -59,14 +59,14 @@ namespace FenvaNix
 		{
 			// Lowercased because AssetBundle names are lower case. Only the Resources project is
 			// scanned, and a missing entry makes the indexer throw.
-			string fileterStr = "Assets/WXlsxAssets".ToLower();
-			string staticDataBundelExterntion = ".asset" + WTools.BundleExtention;
+			string filterStr = "Assets/WXlsxAssets".ToLower();
+			string staticDataBundleExtension = ".asset" + WTools.BundleExtension;
 			var manifest = WEntry.instance.GetLogic<WMainfestPool>().project2manifest [EResourcesProject.Resources];
 			if (manifest != null) 
 			{
 				foreach (var item in WEntry.instance.GetManager<WPoolManager>().GetLogic<WMainfestPool>().manifest2allbundlenames[manifest]) 
 				{
-					if(item.Contains(fileterStr) && item.EndsWith(staticDataBundelExterntion))
+					if(item.Contains(filterStr) && item.EndsWith(staticDataBundleExtension))
 					{
 						WEntry.instance.GetLogic<WSheetDataPool>().GetObjectNoSync(WTools.GetAssetPathPrefix(EResourcesProject.Resources) + "/" + item);
 					}

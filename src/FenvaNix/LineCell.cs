@@ -333,14 +333,14 @@ namespace FenvaNix
                 _rightRender.enabled = _preCell != null && _preCell.column > column || _nextCell != null && _nextCell.column > column;
                 _topRender.enabled = _preCell != null && _preCell.row > row || _nextCell != null && _nextCell.row > row;
                 _downRender.enabled = _preCell != null && _preCell.row < row || _nextCell != null && _nextCell.row < row;
-                // This local shadows the property. The colour always comes from the chain's root,
-                // so the whole line matches its endpoint's colour.
-                CellType cellType = rootCell != null ? rootCell.cellType : CellType.undetermined;
+                // The colour always comes from the chain's root, so the whole line matches its
+                // endpoint's colour.
+                CellType rootCellType = rootCell != null ? rootCell.cellType : CellType.undetermined;
                 _bigRender.color = _smallRender.color = _downRender.color = _topRender.color = _rightRender.color = _leftRender.color 
-                = MyTools.GetColorByCellType(cellType, 1);
+                = MyTools.GetColorByCellType(rootCellType, 1);
                 _cornerBRRender.color = _cornerBLRender.color = _cornerTRRender.color = _cornerTLRender.color
-                = MyTools.GetColorByCellType(cellType, 1);
-                _lightRender.color = MyTools.GetColorByCellType(cellType, 1);
+                = MyTools.GetColorByCellType(rootCellType, 1);
+                _lightRender.color = MyTools.GetColorByCellType(rootCellType, 1);
                 // The glow shows only when no touch is held and the cell is part of a chain.
                 _lightRender.enabled = !MyTools.isTouchDown() && (preCell != null || nextCell != null);
             }

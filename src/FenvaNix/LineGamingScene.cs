@@ -81,9 +81,8 @@ namespace FenvaNix
                         // same as sorting once at the end, just with more work.
                         foreach (EDifficulty e in Enum.GetValues(typeof(EDifficulty)))
                         {
-                            ediff = e;
-                            if (_diff2levelDataListDict.ContainsKey(ediff))
-                                _diff2levelDataListDict[ediff].Sort((x, y) => x.index.CompareTo(y.index));
+                            if (_diff2levelDataListDict.ContainsKey(e))
+                                _diff2levelDataListDict[e].Sort((x, y) => x.index.CompareTo(y.index));
                         }
                     }
                 }
@@ -197,14 +196,13 @@ namespace FenvaNix
             if (_allMapCellArray != null)
             {
                 LineCell cell;
-                LineCell[,] mapArr = _allMapCellArray;
-                int rowLength = mapArr.GetLength(0);
-                int rowColumn = mapArr.GetLength(1);
-                for (int i = 0; i < rowLength; i++)
+                int rowCount = _allMapCellArray.GetLength(0);
+                int columnCount = _allMapCellArray.GetLength(1);
+                for (int i = 0; i < rowCount; i++)
                 {
-                    for (int k = 0; k < rowColumn; k++)
+                    for (int k = 0; k < columnCount; k++)
                     {
-                        cell = mapArr[i, k];
+                        cell = _allMapCellArray[i, k];
                         // Handlers are detached before the array is dropped so the cells no longer
                         // call back into this scene.
                         cell.onMouseOver -= OnCellMouseOver;
@@ -423,20 +421,16 @@ namespace FenvaNix
         {
             List<LineCell> cellTypeList = null;
             LineCell preCell;
-            CellType cellTp = CellType.undetermined;
             Dictionary<CellType, List<LineCell>> dict = null;
             var curCT = _currentCell != null ? _currentCell.rootCell.cellType : CellType.undetermined;
-            CellType cellType;
-            foreach (CellType cell in Enum.GetValues(typeof(CellType)))
+            foreach (CellType cellType in Enum.GetValues(typeof(CellType)))
             {
-                cellTp = cell;
-                if (!_cellType2LineCellList.TryGetValue(cellTp, out cellTypeList))
+                if (!_cellType2LineCellList.TryGetValue(cellType, out cellTypeList))
                 {
                     continue;
                 }
                 if (cellTypeList.Contains(targetCell))
                 {
-                    cellType = cellTp;
                     if (cellTypeList.Count != 0)
                     {
                         preCell = cellTypeList[cellTypeList.Count - 1];
@@ -565,7 +559,6 @@ namespace FenvaNix
                 ((BalancePanel)panel).RefreshBalanceData((EDifficulty)_currentLevelRowData.difficulty, _currentLevelRowData.index);
             }, EGameType.Line);
 
-            LevelInfoData levleInfo = Singleton<PlayerInfoData>.Instance.GetLevelInfo(EGameType.Line, (EDifficulty)_currentLevelRowData.difficulty, _currentLevelRowData.key);
             if (MagicSDKUtil.NeedToShowRateBoard())
             {
                 WEntry.instance.GetManager<UIManager>().OpenPanel<RatePanel>(false, (panel) =>
@@ -615,18 +608,16 @@ namespace FenvaNix
                     List<CellType> mappingCellTypeList = new List<CellType>();
                     CellType cellType = CellType.undetermined;
                     LineCell targetCell;
-                    List<LineCell> cellTypeList = new List<LineCell>();
                     foreach (CellType cell in Enum.GetValues(typeof(CellType)))
                     {
-                        cellType = cell;
-                        if (cellType != CellType.undetermined)
+                        if (cell != CellType.undetermined)
                         {
-                            mappingCellTypeList.Add(cellType);
+                            mappingCellTypeList.Add(cell);
                         }
                     }
                     Debug.Log("关卡" + _currentLevelRowData.key + " 线条数 " + _currentLevelRowData.lines.Count);
                     int index = -1;
-                    foreach (BaseIntList lineCell in _currentLevelRowData.lines)
+                    foreach (BaseIntList cellIndexList in _currentLevelRowData.lines)
                     {
                         // Each configured line gets a random colour, chosen without repeats.
                         // Running out of colours throws.
@@ -634,7 +625,7 @@ namespace FenvaNix
                         cellType = mappingCellTypeList[index];
                         // A line is configured as a list of flat cell indices, and only its first
                         // and last cells become coloured endpoints.
-                        if (lineCell.list.Count > 2)
+                        if (cellIndexList.list.Count > 2)
                         {
                             if (!_cellType2InitCellList.ContainsKey(cellType))
                             {
@@ -644,10 +635,10 @@ namespace FenvaNix
                             {
                                 _cellType2LineCellList.Add(cellType, new List<LineCell>());
                             }
-                            targetCell = GetCell(lineCell.list[0]);
+                            targetCell = GetCell(cellIndexList.list[0]);
                             targetCell.cellType = cellType;
                             _cellType2InitCellList[cellType][0] = targetCell;
-                            targetCell = GetCell(lineCell.list[lineCell.list.Count - 1]);
+                            targetCell = GetCell(cellIndexList.list[cellIndexList.list.Count - 1]);
                             targetCell.cellType = cellType;
                             _cellType2InitCellList[cellType][1] = targetCell;
                             mappingCellTypeList.Remove(cellType);
@@ -765,8 +756,8 @@ namespace FenvaNix
         {
             if (_allMapCellArray != null)
             {
-                int rowColumn = _allMapCellArray.GetLength(1);
-                return GetCell(Mathf.FloorToInt(index / rowColumn), index % rowColumn);
+                int columnCount = _allMapCellArray.GetLength(1);
+                return GetCell(Mathf.FloorToInt(index / columnCount), index % columnCount);
             }
             return null;
         }
@@ -775,17 +766,17 @@ namespace FenvaNix
         /// Out-of-range positions log an error and return null, and callers dereference the result
         /// directly.
         /// </summary>
-        public LineCell GetCell(int cell, int column)
+        public LineCell GetCell(int row, int column)
         {
             if (_allMapCellArray.GetLength(1) > column)
             {
-                if (_allMapCellArray.GetLength(0) > cell)
+                if (_allMapCellArray.GetLength(0) > row)
                 {
-                    return _allMapCellArray[cell, column];
+                    return _allMapCellArray[row, column];
                 }
                 else
                 {
-                    Debug.LogError(cell + " 超出了行范围~");
+                    Debug.LogError(row + " 超出了行范围~");
                 }
             }
             else
@@ -806,7 +797,6 @@ namespace FenvaNix
             {
                 LineCell cell;
                 CellType cellType = CellType.undetermined;
-                List<LineCell> cellTypeList;
                 bool success = false;
                 foreach (var cellIndexList in _currentLevelRowData.lines)
                 {

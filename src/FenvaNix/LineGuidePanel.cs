@@ -136,7 +136,7 @@ namespace FenvaNix
                 //根据传入的Collection<LineCell>获取路径，
                 //运行动画
 
-                List<Vector3> positionS = new List<Vector3>();
+                List<Vector3> positions = new List<Vector3>();
                 List<LineCell> lineCellList = new List<LineCell>();
                 CellType currentCellType;
                 Camera uiCamera = WEntry.instance.GetManager<WUIManager>().camera;
@@ -148,7 +148,7 @@ namespace FenvaNix
                 {
                     currentCellType = _cellTypeOrder[i];
                     lineCellList = _type2cellList[currentCellType];
-                    positionS.Clear();
+                    positions.Clear();
                     for (int j = 0, jMax = lineCellList.Count; j < jMax; j++)
                     {
                         // Only cells with no nextCell become path points.
@@ -157,25 +157,25 @@ namespace FenvaNix
                             // Projects world position through the game camera to screen, then back
                             // through the UI camera, forcing z to the panel's depth at both steps
                             // so the finger stays on the UI plane.
-                            Vector3 tempsPostion = gamingCamera.WorldToScreenPoint(lineCellList[j].transform.position);
-                            tempsPostion.z = gameobject.transform.position.z;
-                            tempsPostion = uiCamera.ScreenToWorldPoint(tempsPostion);
-                            tempsPostion.z = gameobject.transform.position.z;
-                            positionS.Add(tempsPostion);
+                            Vector3 tempPosition = gamingCamera.WorldToScreenPoint(lineCellList[j].transform.position);
+                            tempPosition.z = gameobject.transform.position.z;
+                            tempPosition = uiCamera.ScreenToWorldPoint(tempPosition);
+                            tempPosition.z = gameobject.transform.position.z;
+                            positions.Add(tempPosition);
                         }
                     }
-                    if (positionS.Count > 1)
+                    if (positions.Count > 1)
                     {
                         _currentGuideCellType = currentCellType;
                         break;
                     }
                 }
                 // DOPath needs at least two points to form a path.
-                if (positionS.Count > 1)
+                if (positions.Count > 1)
                 {
                     _fingerImage.enabled = true;
-                    _fingerImage.transform.position = positionS[0];
-                    _guideTweener = _fingerImage.transform.DOPath(positionS.ToArray(), 2.0f);
+                    _fingerImage.transform.position = positions[0];
+                    _guideTweener = _fingerImage.transform.DOPath(positions.ToArray(), 2.0f);
                     _guideTweener.SetDelay(0.5f);
                     // Loops forever after a 0.5 s start delay, each pass taking 2 s; it only stops
                     // via HideGuide or Close.

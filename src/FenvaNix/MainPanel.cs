@@ -38,13 +38,13 @@ namespace FenvaNix
             _homeToggle = GetComponentInNode<Toggle>("Toggle_home");
             // The listener fires on both select and deselect, so OnToggleSelect may run twice per
             // tab switch.
-            _homeToggle.onValueChanged.AddListener((bool Isen) => { OnToggleSelect(_homeToggle); });
+            _homeToggle.onValueChanged.AddListener((bool isOn) => { OnToggleSelect(_homeToggle); });
             _medalToggle = GetComponentInNode<Toggle>("Toggle_medal");
-            _medalToggle.onValueChanged.AddListener((bool Isen) => { OnToggleSelect(_medalToggle); });
+            _medalToggle.onValueChanged.AddListener((bool isOn) => { OnToggleSelect(_medalToggle); });
             _shopToggle = GetComponentInNode<Toggle>("Toggle_shop");
-            _shopToggle.onValueChanged.AddListener((bool Isen) => { OnToggleSelect(_shopToggle); });
+            _shopToggle.onValueChanged.AddListener((bool isOn) => { OnToggleSelect(_shopToggle); });
             _settingToggle = GetComponentInNode<Toggle>("Toggle_setting");
-            _settingToggle.onValueChanged.AddListener((bool Isen) => { OnToggleSelect(_settingToggle); });
+            _settingToggle.onValueChanged.AddListener((bool isOn) => { OnToggleSelect(_settingToggle); });
 
         }
 

@@ -106,7 +106,7 @@ namespace FenvaNix
                     break;
             }
 
-            List<LevelInfoData> dataList = Singleton<PlayerInfoData>.Instance.GetEDifficulty(_eGameType, _eDifficulty); // 获取指定难度的玩家数据
+            List<LevelInfoData> dataList = Singleton<PlayerInfoData>.Instance.GetLevelInfoList(_eGameType, _eDifficulty); // 获取指定难度的玩家数据
 
             float averageTime = 0f;
             foreach (LevelInfoData item in dataList)

@@ -8,7 +8,7 @@ namespace FenvaNix
 		/// Bounds of every renderer under tf, inactive ones included unless ignoreDisactive is set.
 		/// With no renderers the division gives a NaN centre.
 		/// </summary>
-		public static Bounds GetTransfromBounds(Transform tf, bool ignoreDisactive = false)
+		public static Bounds GetTransformBounds(Transform tf, bool ignoreDisactive = false)
 		{
 			Vector3 pos = Vector3.zero;
 			Renderer[] rs = tf.GetComponentsInChildren<Renderer> (!ignoreDisactive);

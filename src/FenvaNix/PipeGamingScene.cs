@@ -134,7 +134,7 @@ namespace FenvaNix {
                 PipeGamingSceneLoader cSceneLoader = (PipeGamingSceneLoader)loader;
 
                 CurDifficulty = cSceneLoader.CurDifficulty;
-                CurLevel = cSceneLoader.Curlevel;
+                CurLevel = cSceneLoader.CurLevel;
                 CurGameType = cSceneLoader.CurGameType;
 
                 InitMgr();

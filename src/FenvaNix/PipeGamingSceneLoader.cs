@@ -15,18 +15,18 @@ namespace FenvaNix
             {
                 CurGameType = (EGameType)args[2];
                 CurDifficulty= (EDifficulty)args[3];
-                Curlevel = (int)args[4];
+                CurLevel = (int)args[4];
 
                 return true;
             }
 
             return false;
         }
-        private int _curlevel;
-        public int Curlevel
+        private int _curLevel;
+        public int CurLevel
         {
-            get { return _curlevel; }
-            set { _curlevel = value; }
+            get { return _curLevel; }
+            set { _curLevel = value; }
         }
 
         private EDifficulty _curDifficulty;

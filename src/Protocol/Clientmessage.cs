@@ -26,7 +26,7 @@ namespace Protocol
 		}
 	}
 }
-namespace Pprotocol
+namespace Protocol
 {
 	/// <summary>
 	/// Same wire layout as EmptyMsg, one int at tag 1, so each can read the other's bytes.

@@ -9,7 +9,7 @@ public enum EResourcesProject
 
 public static class WTools
 {
-    public const string BundleExtention = ".bundle";
+    public const string BundleExtension = ".bundle";
 
     /// <summary>
     /// The folder under the streaming assets that holds a project's bundles: "bundle_resources".
@@ -78,8 +78,8 @@ public abstract class WPool
 
     public Object GetObjectNoSync(string path)
     {
-        string bundlePath = path.EndsWith(WTools.BundleExtention) ? path
-            : WTools.GetAssetPathPrefix(EResourcesProject.Resources) + "/" + path + WTools.BundleExtention;
+        string bundlePath = path.EndsWith(WTools.BundleExtension) ? path
+            : WTools.GetAssetPathPrefix(EResourcesProject.Resources) + "/" + path + WTools.BundleExtension;
         Object asset;
         if (_path2asset.TryGetValue(bundlePath, out asset))
         {

@@ -91,14 +91,14 @@ public class WSceneLoader
     /// </summary>
     protected virtual void LoadOtherAssets()
     {
-        WMainfestPool mainfestPool = WEntry.instance.GetLogic<WMainfestPool>();
+        WMainfestPool manifestPool = WEntry.instance.GetLogic<WMainfestPool>();
         AssetBundleManifest manifest;
         string[] bundleNames;
         WAtlasPool atlasPool = WEntry.instance.GetLogic<WAtlasPool>();
         if (atlasPool == null
-            || !mainfestPool.project2manifest.TryGetValue(EResourcesProject.Resources, out manifest)
+            || !manifestPool.project2manifest.TryGetValue(EResourcesProject.Resources, out manifest)
             || manifest == null
-            || !mainfestPool.manifest2allbundlenames.TryGetValue(manifest, out bundleNames))
+            || !manifestPool.manifest2allbundlenames.TryGetValue(manifest, out bundleNames))
         {
             return;
         }

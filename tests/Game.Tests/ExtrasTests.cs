@@ -2,7 +2,6 @@ using System.IO;
 using System.Linq;
 using DG.Tweening;
 using FenvaNix;
-using Pprotocol;
 using ProtoBuf;
 using Protocol;
 using UnityEngine;
@@ -142,7 +141,7 @@ public class ExtrasTests
     }
 
     [Fact]
-    public void GetTransfromBounds_EnclosesTheRenderers_InactiveOnesUnlessAsked()
+    public void GetTransformBounds_EnclosesTheRenderers_InactiveOnesUnlessAsked()
     {
         Transform root = new GameObject("root").transform;
         GameObject small = new GameObject("small");
@@ -155,10 +154,10 @@ public class ExtrasTests
         big.AddComponent<SpriteRenderer>();
         big.SetActive(false);
 
-        Bounds all = MyCommon.GetTransfromBounds(root);
+        Bounds all = MyCommon.GetTransformBounds(root);
         Assert.Equal(new Vector3(-0.5f, -0.5f, 0), all.min);
         Assert.Equal(new Vector3(5, 3, 0), all.max);
-        Bounds active = MyCommon.GetTransfromBounds(root, true);
+        Bounds active = MyCommon.GetTransformBounds(root, true);
         Assert.Equal(new Vector3(0.5f, 0.5f, 0), active.max);
     }
 
