@@ -11,7 +11,7 @@ public class ImagePlus : Image {
     private PolygonCollider2D polygonCollider2D {
         get {
             if (_polygon == null)
-                _polygon = GetComponent<PolygonCollider2D>() as PolygonCollider2D;
+                _polygon = GetComponent<PolygonCollider2D>();
             return _polygon;
         }
     }

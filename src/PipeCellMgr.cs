@@ -37,7 +37,7 @@ public class PipeCellMgr : ManagerBase
         {
             _pipeMapRowList.Add(rowData);
         }
-        _curScene = (PipeGamingScene)scene;
+        _curScene = scene;
     }
 
     /// <summary>

@@ -37,9 +37,7 @@ namespace FenvaNix {
         public override List<string> ParsePreLoadComponents(params object[] args) {
             List<string> list = base.ParsePreLoadComponents(args);
 
-            EDifficulty diff = EDifficulty.Easy;
-            foreach (int diffculty in Enum.GetValues(typeof(EDifficulty))) {
-                diff = (EDifficulty) diffculty;
+            foreach (EDifficulty diff in Enum.GetValues(typeof(EDifficulty))) {
                 list.Add(WEntry.instance.GetManager<WUIManager>().GetUIAssetShortPath("level_component_" + diff.ToString().ToLower(), UIAssetType.Component));
             }
 
@@ -101,19 +99,16 @@ namespace FenvaNix {
             // refreshes below, including hidden ones.
             _title_text.text = eGameType.ToString();
 
-            EDifficulty ediff = EDifficulty.Easy;
             switch (eGameType) {
                 case EGameType.Line:
-                    foreach (int diff in Enum.GetValues(typeof(EDifficulty))) {
-                        ediff = (EDifficulty)diff;
+                    foreach (EDifficulty ediff in Enum.GetValues(typeof(EDifficulty))) {
                         if (_ediff2diffComponentDict.ContainsKey(ediff)) {
                             _ediff2diffComponentDict[ediff].gameObject.SetActive(LineGamingScene.diff2levelDataListDict.ContainsKey(ediff));
                         }
                     }
                     break;
                 case EGameType.Pipe:
-                    foreach (int diff in Enum.GetValues(typeof(EDifficulty))) {
-                        ediff = (EDifficulty)diff;
+                    foreach (EDifficulty ediff in Enum.GetValues(typeof(EDifficulty))) {
                         if (_ediff2diffComponentDict.ContainsKey(ediff)) {
                             _ediff2diffComponentDict[ediff].gameObject.SetActive(PipeGamingScene.diff2levelDataListDict.ContainsKey(ediff));
                         }
@@ -176,8 +171,7 @@ namespace FenvaNix {
                 // clicked one, since only the clicked group stays open. Two groups above give
                 // 8 + 344 = 352, one of them still folding from the click too.
                 for (int i = 0, len = btnGb.transform.GetSiblingIndex(); i < len; i++) {
-                    RectTransform siblingContainer = btnGb.transform.parent.GetChild(i) as RectTransform;
-                    if (siblingContainer.gameObject.activeSelf) {
+                    if (btnGb.transform.parent.GetChild(i).gameObject.activeSelf) {
                         moveOffset += DifficultyComponent.FoldedHeight;
                     }
                 }

@@ -164,7 +164,7 @@ namespace FenvaNix
         public virtual void UpdateEDifficulty(string mode = "Easy", int level = 1)
         {
             _title_text.text = mode;
-            _level_text.text = (level).ToString();
+            _level_text.text = level.ToString();
         }
 
         protected virtual void RefreshGold(int curGold)

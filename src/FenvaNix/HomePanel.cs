@@ -123,7 +123,7 @@ namespace FenvaNix
             }
 
             // The gift group is hidden when it has no children so the empty layout takes no space.
-            _gifts_group.gameObject.SetActive(_gifts_group.transform.childCount == 0 ? false : true);
+            _gifts_group.gameObject.SetActive(_gifts_group.transform.childCount != 0);
             UpdatePlayerLevelInfo();
        
                 UpdateGameLevelInfo();

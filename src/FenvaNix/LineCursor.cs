@@ -22,7 +22,7 @@ namespace FenvaNix
             {
                 // It follows the pointer only while a touch is held, mapping screen position to
                 // world through the gaming camera.
-                transform.transform.position = _gamingScene.gamingCamera.camera.ScreenToWorldPoint(Input.mousePosition);
+                transform.position = _gamingScene.gamingCamera.camera.ScreenToWorldPoint(Input.mousePosition);
             }
         }
 

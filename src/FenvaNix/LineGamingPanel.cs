@@ -65,14 +65,14 @@ namespace FenvaNix
                 LineLevelRowData oldLevelData = scene.currentLevelRowData;
                 if (oldLevelData != null)
                 {
-                    MyTools.BackToMainScene(new Action<bool>((com) =>
+                    MyTools.BackToMainScene((com) =>
                     {
                         if (com)
                         {
                             WEntry.instance.GetManager<UIManager>().ClosePanel();
                             WEntry.instance.GetManager<UIManager>().OpenPanel<DifficultyPanel>(args: new object[] { EGameType.Line, (EDifficulty)oldLevelData.difficulty });
                         }
-                    }));
+                    });
                 }
             }
         }

@@ -156,18 +156,14 @@ namespace FenvaNix
 
             _scroll_rect = this.GetComponentInNode<ScrollRect>("Scroll View");
 
-            EDifficulty eUiGamingDifficulty;
-            // Enum.GetValues is cast to int, which assumes EDifficulty has an int underlying type.
             // Node names are built as "medal_component_" plus the lowercased enum name, so
             // renaming an enum member breaks the lookup without any error.
-            foreach (int eDiffIndex in Enum.GetValues(typeof(EDifficulty)))
+            foreach (EDifficulty eDifficulty in Enum.GetValues(typeof(EDifficulty)))
             {
-                eUiGamingDifficulty = (EDifficulty)eDiffIndex;
-
-                Transform node = _scroll_rect.content.transform.Find("medal_component_" + eUiGamingDifficulty.ToString().ToLower());
+                Transform node = _scroll_rect.content.transform.Find("medal_component_" + eDifficulty.ToString().ToLower());
                 if (node != null)
                 {
-                    _eDiff2ComponentDict.Add(eUiGamingDifficulty, new MedalComponentInMedal(eUiGamingDifficulty, node.gameObject));
+                    _eDiff2ComponentDict.Add(eDifficulty, new MedalComponentInMedal(eDifficulty, node.gameObject));
                 }
             }
         }

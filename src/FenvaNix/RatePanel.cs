@@ -66,9 +66,8 @@ namespace FenvaNix
                     // The rated flag is set for every star, including low ones that never reach
                     // the store.
                     Singleton<PlayerInfoData>.Instance.HasRated = true;
-                    int j = index;
                     // 点击前 5 元素 对应 1-5 个星
-                    bool isReal = j >= STAR_RATE - 1;
+                    bool isReal = index >= STAR_RATE - 1;
                     OnRate(isReal);
                 });
             }

@@ -46,7 +46,7 @@ public abstract class WEntity
         {
             return;
         }
-        _loadGameobject = (GameObject)Object.Instantiate(prefab, _transform, false);
+        _loadGameobject = Object.Instantiate(prefab, _transform, false);
         _loadGameobject.name = prefab.name;
         InitGameObject();
     }

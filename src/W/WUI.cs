@@ -59,7 +59,7 @@ public class WUIManager : WManager
                 _canvas = go.transform;
                 // The canvas is seen by its UI camera from the start, as a camera-space canvas
                 // is: the event system passes it to the raycast tests of the canvas's images.
-                Camera uiCamera = camera;
+                _ = camera;
             }
             return _canvas;
         }
@@ -260,7 +260,7 @@ public abstract class WPanel
         {
             return;
         }
-        _gameobject = (GameObject)UnityEngine.Object.Instantiate(prefab, canvas, false);
+        _gameobject = UnityEngine.Object.Instantiate(prefab, canvas, false);
         _gameobject.name = _prefabName;
         _gameobject.SetActive(false);
         int index = 0;
@@ -399,7 +399,7 @@ public class WPoolUIComponent : WUIComponent
         {
             return null;
         }
-        GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab, parent, false);
+        GameObject go = UnityEngine.Object.Instantiate(prefab, parent, false);
         go.name = componentName;
         return go;
     }
