@@ -227,12 +227,11 @@ public static class MagicSDKUtil
     }
 
     /// <summary>
-    /// Reads "rate_pop_type" from the same key as IN_APP_OPTS and falls back to 2 when it is
-    /// absent.
+    /// Reads "rate_pop_type" from IN_APP_OPTS and falls back to 2 when it is absent.
     /// </summary>
     public static int GetCurrentRateState()
     {
-        string str = MagicSingleton<MagicSdk>.Instance.GetOnlineParam("in_app_opts");
+        string str = MagicSingleton<MagicSdk>.Instance.GetOnlineParam(IN_APP_OPTS);
         string keyStr = ParseUMengOnlineConfig(str, "rate_pop_type");
         if (keyStr == string.Empty)
             return 2;

@@ -313,7 +313,7 @@ public class PipeCellMgr : ManagerBase
             // when its tween completes. A turn still running on the child is completed first, so
             // the new relative turn starts from where that one ends.
             sonPipe.gameObject.transform.DOKill(true);
-            _rotateTween = sonPipe.gameObject.transform.DOLocalRotate(new Vector3(0, 0, angle), 0.5f, RotateMode.Fast).SetRelative(true).
+            _rotateTween = sonPipe.gameObject.transform.DOLocalRotate(new Vector3(0, 0, angle), MyDefine.Pipe_Rot_Time, RotateMode.Fast).SetRelative(true).
                 OnComplete(RefreshLinkState);
         }
     }

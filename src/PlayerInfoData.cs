@@ -107,9 +107,9 @@ public class PlayerInfoData : Singleton<PlayerInfoData>
     {
         get
         {
-            // Four is returned until a value is stored; defaults in these getters are never
-            // written back.
-            return PlayerPrefs.GetInt("WatchVideoCount", 4);
+            // WATCH_VIDEO_COUNT is returned until a value is stored; defaults in these getters
+            // are never written back.
+            return PlayerPrefs.GetInt("WatchVideoCount", MyDefine.WATCH_VIDEO_COUNT);
         }
         set
         {

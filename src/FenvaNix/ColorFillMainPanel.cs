@@ -15,10 +15,7 @@ namespace FenvaNix {
         private List<ColorFillComponent> list_component = new List<ColorFillComponent>();
 
         private GameObject shape_go;
-        /// <summary>
-        /// int.MinValue is passed as the second base argument.
-        /// </summary>
-        public ColorFillMainPanel() : base("cfpanel_main", -2147483648) { }
+        public ColorFillMainPanel() : base("cfpanel_main", int.MinValue) { }
         public override void DoStart() {
             base.DoStart();
 

@@ -100,9 +100,7 @@ namespace FenvaNix
 
         void RefreshPromptBtnState(int curCoin)
         {
-            // 25 coins is the hint price, matching the deduction in LineGamingPanel and the label
-            // set in UpdateLanguage; change all three together.
-            SetTipState(curCoin >= 25);
+            SetTipState(curCoin >= MyDefine.TIP_COST_COIN);
         }
 
         void SetTipState(bool enable)
@@ -139,11 +137,11 @@ namespace FenvaNix
             if (MagicSdk.Instance.HasVideo())
             {                
                 MagicSdk.Instance.ShowVideo();
-                // The count is decremented and 25 coins granted right after ShowVideo returns, not
+                // The count is decremented and the coins granted right after ShowVideo returns, not
                 // on a completion callback, so the reward does not depend on the video being
                 // finished.
                 Singleton<PlayerInfoData>.Instance.WatchVideoCount--;
-                Singleton<PlayerInfoData>.Instance.coin += 25;
+                Singleton<PlayerInfoData>.Instance.coin += MyDefine.WATCH_VIDEO_COIN;
                 RefreshVideoBtnState();
             }
             // The flag is reset even when no video was available, so the button always unlocks
@@ -185,8 +183,8 @@ namespace FenvaNix
         {
             base.UpdateLanguage(currentLanguage);
             _image_video_text.text = Singleton<PlayerInfoData>.Instance.WatchVideoCount.ToString();
-            // Shows the fixed hint price of 25 coins.
-            _image_prompt_tips_text.text = (25).ToString();
+            // Shows the fixed hint price.
+            _image_prompt_tips_text.text = MyDefine.TIP_COST_COIN.ToString();
         }
     }
 }

@@ -39,9 +39,9 @@ namespace FenvaNix
 
         protected override void OnClickButtonPrompt()
         {
-            // Re-checks the 25-coin price here because the button state may lag behind the
+            // Re-checks the price here because the button state may lag behind the
             // balance.
-            if (Singleton<PlayerInfoData>.Instance.coin >= 25)
+            if (Singleton<PlayerInfoData>.Instance.coin >= MyDefine.TIP_COST_COIN)
             {
                 LineGamingScene scene = WEntry.instance.GetManager<WSceneManager>().currentScene as LineGamingScene;
                 if (scene != null)
@@ -50,7 +50,7 @@ namespace FenvaNix
                     scene.Hint();
                     // Coins are taken only after the hint is given, and only when a line scene is
                     // current; the base call then plays the hint sound.
-                    Singleton<PlayerInfoData>.Instance.coin -= 25;
+                    Singleton<PlayerInfoData>.Instance.coin -= MyDefine.TIP_COST_COIN;
                     base.OnClickButtonPrompt();
                 }          
             }

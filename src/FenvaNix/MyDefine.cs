@@ -20,7 +20,7 @@ namespace FenvaNix
 		public const int MaxPipeDifficulty = 5;
 		public const int MinLevel = 1;
 		/// <summary>
-		/// Matches the 50 levels per difficulty used in MyTools.GetSDKLevelInfo.
+		/// The levels per difficulty that MyTools.GetSDKLevelInfo counts by.
 		/// </summary>
 		public const int MaxPipeLevel = 50;
 		public const string Tag_Pipe = "Pipe";

@@ -73,9 +73,9 @@ namespace FenvaNix
 		/// <param name="level">当前难度中的第多少关.</param>
 		public static string GetSDKLevelInfo(EDifficulty difficulty, int level)
 		{
-			// 50 levels per difficulty, with difficulty counted from 1. Difficulty 2, level 3
+			// MaxPipeLevel levels per difficulty, with difficulty counted from 1. Difficulty 2, level 3
 			// gives "level_53".
-			return "level_" + (((int)difficulty-1)*50 +level);
+			return "level_" + (((int)difficulty-1)*MyDefine.MaxPipeLevel +level);
 		}
 
 		/// <summary>

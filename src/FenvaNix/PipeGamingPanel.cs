@@ -141,14 +141,14 @@ namespace FenvaNix
 
         protected override void OnClickButtonPrompt()
         {
-            // A hint costs 25 coins. It is refused when the player cannot pay or the level is
+            // A hint costs TIP_COST_COIN. It is refused when the player cannot pay or the level is
             // already solved, and the coins are taken before OnTip runs.
-            if (Singleton<PlayerInfoData>.Instance.coin < 25 || _curScene.BIsGameSuccess)
+            if (Singleton<PlayerInfoData>.Instance.coin < MyDefine.TIP_COST_COIN || _curScene.BIsGameSuccess)
             {
                 return;
             }
             base.OnClickButtonPrompt();
-            Singleton<PlayerInfoData>.Instance.coin -= 25;
+            Singleton<PlayerInfoData>.Instance.coin -= MyDefine.TIP_COST_COIN;
             _curScene.OnTip();
         }
 

@@ -213,9 +213,9 @@ namespace FenvaNix {
         }
         private void CreateWorld(int mode, int level) {
             _curModelLevel = GetModelLevel(mode, level);
-            // Row key 10001 marks the guide (tutorial) level; any level that resolves to it opens
+            // Row key GuideLevel marks the guide (tutorial) level; any level that resolves to it opens
             // the guide panel.
-            BIsInGuideMode = _curModelLevel.Equals(10001);
+            BIsInGuideMode = _curModelLevel.Equals(MyDefine.GuideLevel);
             _uiMgr.GetPanel<PipeGamingPanel>().OnSelectMap(CurDifficulty, level, BIsInGuideMode);
             if (BIsInGuideMode) {
                 _uiMgr.OpenPanel<PipeGuidePanel>(false, (panel) => { }, new object[0]);
