@@ -59,7 +59,7 @@ namespace DG.Tweening
                 return;
             if (complete && !TargetDestroyed())
             {
-                if (!_started && !StartUp())
+                if (!_started && !TryStartup())
                     return;
                 int lastLoop = loops > 0 ? loops - 1 : _loopIndex;
                 if (!ApplyAt(lastLoop, 1f))
@@ -91,7 +91,7 @@ namespace DG.Tweening
             return false;
         }
 
-        private bool StartUp()
+        private bool TryStartup()
         {
             _started = true;
             try
@@ -150,7 +150,7 @@ namespace DG.Tweening
                 if (_delayElapsed < delay)
                     return;
                 dt = _delayElapsed - delay;
-                if (!StartUp())
+                if (!TryStartup())
                     return;
             }
 
