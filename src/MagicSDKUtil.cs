@@ -76,7 +76,7 @@ public static class MagicSDKUtil
       MagicSingleton<MagicSdk>.Instance.failLevel(level);
     }
 
-    public static void MagicADjustEvent(string eventStr)
+    public static void MagicAdjustEvent(string eventStr)
     {
         MagicSingleton<MagicSdk>.Instance.AdjustEvent(eventStr);
     }

@@ -167,7 +167,7 @@ public class PipeCellMgr : ManagerBase
     private List<Pipe_mapRowData> RotateMatrix(List<Pipe_mapRowData> data, int row, int col)
     {
         //数据顺时针旋转90度
-        PipeDataInfo[,] a = new PipeDataInfo[col, row];
+        PipeDataInfo[,] sourceInfos = new PipeDataInfo[col, row];
         //存储原始数据
         for (int rowIndex = 0; rowIndex < row; rowIndex++)
         {
@@ -180,33 +180,33 @@ public class PipeCellMgr : ManagerBase
                     // each bucket keeps a list.
                     if (Mathf.Approximately(rowData.pos.x, colIndex) && Mathf.Approximately(rowData.pos.y, rowIndex))
                     {
-                        if (a[colIndex, rowIndex] == null)
+                        if (sourceInfos[colIndex, rowIndex] == null)
                         {
-                            a[colIndex, rowIndex] = new PipeDataInfo();
-                            a[colIndex, rowIndex].PipeDataList.Add(rowData);
+                            sourceInfos[colIndex, rowIndex] = new PipeDataInfo();
+                            sourceInfos[colIndex, rowIndex].PipeDataList.Add(rowData);
                         }
                         else
                         {
-                            a[colIndex, rowIndex].PipeDataList.Add(rowData);
+                            sourceInfos[colIndex, rowIndex].PipeDataList.Add(rowData);
                         }
                         isNeedBreak = true;
                     }
                 }
                 if (!isNeedBreak)
                 {
-                    a[colIndex, rowIndex] = null;
+                    sourceInfos[colIndex, rowIndex] = null;
                 }
             }
         }
 
-        PipeDataInfo[,] b = new PipeDataInfo[col, row];
+        PipeDataInfo[,] rotatedInfos = new PipeDataInfo[col, row];
         for (int colIndex = 0; colIndex < row; colIndex++)//遍历行
         {
             for (int rowIndex = 0; rowIndex < col; rowIndex++)
             {
                 // This is a 90-degree clockwise index remap of the buckets. Each entry's rotZ and
                 // rotTip are also reduced by 90 so the pipes turn with the board.
-                b[colIndex, rowIndex] = a[col - rowIndex - 1, colIndex];
+                rotatedInfos[colIndex, rowIndex] = sourceInfos[col - rowIndex - 1, colIndex];
             }
         }
 
@@ -216,10 +216,10 @@ public class PipeCellMgr : ManagerBase
         {
             for (int colIndex = 0; colIndex < col; colIndex++)
             {
-                if (b[colIndex, rowIndex] != null)
+                if (rotatedInfos[colIndex, rowIndex] != null)
                 {
                     //有 具体值
-                    foreach (Pipe_mapRowData rowData in b[colIndex, rowIndex].PipeDataList)
+                    foreach (Pipe_mapRowData rowData in rotatedInfos[colIndex, rowIndex].PipeDataList)
                     {
                         // A copy of the entry is turned, so the sheet's own row is left as it is.
                         Pipe_mapRowData newRowData = new Pipe_mapRowData { key = rowData.key, level = rowData.level, rotZ = rowData.rotZ, rotTip = rowData.rotTip, color = rowData.color, type = rowData.type };

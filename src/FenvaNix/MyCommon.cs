@@ -5,13 +5,13 @@ namespace FenvaNix
 	public class MyCommon
 	{
 		/// <summary>
-		/// Bounds of every renderer under tf, inactive ones included unless ignoreDisactive is set.
+		/// Bounds of every renderer under tf, inactive ones included unless ignoreInactive is set.
 		/// With no renderers the division gives a NaN centre.
 		/// </summary>
-		public static Bounds GetTransformBounds(Transform tf, bool ignoreDisactive = false)
+		public static Bounds GetTransformBounds(Transform tf, bool ignoreInactive = false)
 		{
 			Vector3 pos = Vector3.zero;
-			Renderer[] rs = tf.GetComponentsInChildren<Renderer> (!ignoreDisactive);
+			Renderer[] rs = tf.GetComponentsInChildren<Renderer> (!ignoreInactive);
 			foreach (var item in rs) 
 			{
 				pos += item.bounds.center;
