@@ -37,7 +37,6 @@ public class PipeCellMgr : ManagerBase
         {
             _pipeMapRowList.Add(rowData);
         }
-        _curScene = scene;
     }
 
     /// <summary>
